@@ -1,0 +1,42 @@
+using UnityEngine;
+using System;
+
+namespace game
+{
+    public class BaseBird: BaseAnimal
+    {
+        /// <summary>
+        /// The bird is placed on the edge first, so base.Start begins its flight from there.
+        /// </summary>
+        void Start()
+        {
+            transform.localPosition = getRandomPoint(GetRect());
+            base.Start();
+        }
+
+        protected override Rect GetRect()
+        {
+            return new Rect(-10f, -5.6f, 20f, 11.2f);
+        }
+
+        /// <summary>
+        /// Picks a uniform point on the rectangle's perimeter. Example: 20 by 11.2 gives a
+        /// perimeter of 62.4. Top and bottom x start at 0 rather than xMin, and the side y starts
+        /// at 0 rather than yMin.
+        /// </summary>
+        protected override Vector3 getRandomPoint(Rect rectangle)
+        {
+            float k = UnityEngine.Random.Range(0f, (rectangle.width + rectangle.height) * 2);
+            if (k < rectangle.width)
+                return new Vector3(k, rectangle.yMax);
+            k -= rectangle.width;
+            if (k < rectangle.height)
+                return new Vector3(rectangle.xMax, k);
+            k -= rectangle.height;
+            if (k < rectangle.width)
+                return new Vector3(k, rectangle.yMin);
+            k -= rectangle.width;
+            return new Vector3(rectangle.xMin,k);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace game {
+	[System.Serializable]
+	public struct Edge {
+		public int start;
+		public int end;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace game {
+	[System.Serializable]
+	public struct StageIncom {
+		public ResourceList Resources;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace game {
+	[System.Serializable]
+	public struct StagePrice {
+		public Sprite SpecialRequirementsSprite;
+		public ResourceList Resources;
+	}
+}
