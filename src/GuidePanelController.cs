@@ -139,12 +139,12 @@ public class GuidePanelController : MonoBehaviour
 		int newIndex = groupIndex + to;
 		if(newIndex < 0)
 			return;
-		// Integer division: only whole groups can be scrolled to.
-		if(newIndex >= AllCount / TextsLength)
+		// Rounded up, so the last partial group can be scrolled to.
+		if(newIndex >= (AllCount + TextsLength - 1) / TextsLength)
 			return;
 
 		ButtoUp.interactable = newIndex -1 >= 0 ;
-		ButtonDown.interactable = newIndex + 1 < AllCount / TextsLength ;
+		ButtonDown.interactable = newIndex + 1 < (AllCount + TextsLength - 1) / TextsLength ;
 
 		setGroupIndex(newIndex);
 	}

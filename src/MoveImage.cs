@@ -48,10 +48,10 @@ public class MoveImage : MonoBehaviour {
 
 	void Update() {
 		if (direction.sqrMagnitude > 0) {
-			// Speed grows more negative by 10 each frame with no lower limit, so velocity points
-			// opposite to direction and rises with frame count.
+			// Speed grows more negative by 10 each frame down to -100, so velocity points
+			// opposite to direction and is bounded at 100.
 			speed-=10;
-			speed = Mathf.Min(speed, 100);
+			speed = Mathf.Max(speed, -100);
 			selfScroll.velocity = speed * direction;
 		}
 	}

@@ -67,7 +67,7 @@ namespace Interactable
             // required type can come.
             info.isAllTrue &= canGo2NextWorker;
 
-            if (canGo2NextWorker)
+            if (!canGo2NextWorker)
                 OnObjectUnreachable();
         }
 

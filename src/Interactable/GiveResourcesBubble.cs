@@ -16,14 +16,14 @@ namespace Interactable
         StringBuilder stringBuilder = new StringBuilder();
 
         /// <summary>
-        /// Clamping against Length lets Index reach Length-1, and then Values[Index+1] would fail.
+        /// Index is clamped to 0..Length-2, so the value at Index+1 always exists.
         /// </summary>
         public void IndexUpdate(int inc)
         {
             Index += inc;
             if (Index < 0)
                 Index = 0;
-            else if (Index >= Values.Length)
+            else if (Index >= Values.Length - 1)
                 Index = Values.Length - 2;
         }
 

@@ -136,10 +136,14 @@ namespace Interactable
             {
                 Work = StartCoroutine(WorkInProgress());
             }
-            foreach (var r in self.CurrentState.RequiredWorkers)
+            foreach (var r in self.CurrentState.RequiredWorkers.ToList())
             {
-                // One request per required worker, so duplicate types ask for several heroes.
-                game.CUnitController.Instance.AddWorkerTarget(this, r.workerType);
+                // One request per required worker, so duplicate types ask for several heroes; the
+                // time slot, which no walking worker fills, takes the time worker at once.
+                if (r.workerType == game.E_PEOPLE_TYPE.E_TIME)
+                    StartWorking(game.UniversalWorkerTime.instance);
+                else
+                    game.CUnitController.Instance.AddWorkerTarget(this, r.workerType);
             }
         }
 

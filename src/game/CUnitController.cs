@@ -66,6 +66,7 @@ namespace game
         }
         public void AddRes(ResourceList add)
         {
+            CLevelController.Instance.AddResource(add);
         }
         void Awake()
         {

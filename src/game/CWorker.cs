@@ -356,15 +356,15 @@ namespace game
             {
                 StateMashine.SetFloat(floatBag, 1);
 
-                // GetComponent is called on the result before the null check, so the lookup must
-                // return an object here.
-                Interactable.WorkerController building = CUnitController.Instance.GetNearestProcessingBuilding(lastRoadPoint, bag).GetComponent<Interactable.WorkerController>();
+                // Without a refining building for the bag the lookup gives null and the bag goes home.
+                Interactable.WorkerController building = CUnitController.Instance.GetNearestProcessingBuilding(lastRoadPoint, bag)?.GetComponent<Interactable.WorkerController>();
 
                 if (building)
                 {
                     AddTarget(building);
                 }
                 else {  
+                    speed = run_speed;
                     GoHome();
                     target = null;
                 }
@@ -504,6 +504,7 @@ namespace game
 
                 SetStateTrigger(trigerFinishWork);
                 GoHome();
+                return;
             }
             else if (target)
             {

@@ -154,7 +154,7 @@ namespace game
                 mutexSecurity.AddAccessRule(rule);
                 // initiallyOwned is true, so this thread owns the mutex only when mutexCreated
                 // comes back true.
-                _mutex = new Mutex(true, mutexName, out mutexCreated, mutexSecurity);
+                _mutex = MutexAcl.Create(true, mutexName, out mutexCreated, mutexSecurity);
 
                 if (!mutexCreated)
                 {

@@ -233,8 +233,7 @@ namespace game
         }
 
         /// <summary>
-        /// Cost amounts turn red when the level lacks that resource. Shares the text and image
-        /// slots with the income list.
+        /// Cost amounts turn red when the level lacks that resource.
         /// </summary>
         private void SetNeed(ResourceList res)
         {
@@ -244,6 +243,8 @@ namespace game
                 return;
             }
             needTransform.gameObject.SetActive(true);
+            Text[] texts = needTransform.GetComponentsInChildren<Text>(true);
+            Image[] images = needTransform.GetComponentsInChildren<Image>(true);
 
             int index = 0;
             foreach (var key in res)
@@ -291,7 +292,9 @@ namespace game
 
         public void ButtonClick(int index)
         {
-            
+            interactableObject.currentStageIndex = index;
+            interactableObject.HandleInteraction();
+            Cancel();
         }
 
         private void AddSelfBubbleInfo(BubbleInfo bubbleInfo)

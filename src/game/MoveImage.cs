@@ -48,10 +48,9 @@ namespace game
         {
             if (direction.sqrMagnitude > 0)
             {
-                // Speed only goes down from 0, so the 100 cap never applies. Velocity grows
-                // against direction by 10 each frame.
+                // Velocity grows against direction by 10 each frame, up to 100.
                 speed -= 10f;
-                speed = Mathf.Min(speed, 100);
+                speed = Mathf.Max(speed, -100);
                 selfScroll.velocity = speed * direction;
             }
         }

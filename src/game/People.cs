@@ -235,9 +235,9 @@ namespace game
 
             next.z += next.y * CommonIncludes.PlaneAngle;
 
-            // Recurses until a target differs from the current position. Arrival returns
-            // transform.position with z already set, so this relies on that z matching.
-            if (next == transform.position)
+            // Recurses until a target differs from the current position; on arrival the position
+            // itself is returned.
+            if (next == transform.position && !isArrived)
                 return GetNextTarget();
             else
                 return next;

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The engine's part: registers the scenes, opens LoadMenuScene as the game does, then runs the
+    /// typed commands of standard input, one a line, until quit, end of input or Application.Quit.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            Directory.SetCurrentDirectory(RepoRoot());
+            Host.ProjectRoot = Directory.GetCurrentDirectory();
+            Scenes.RegisterAll();
+            Host.LoadScene("LoadMenuScene");
+            Host.Frame();
+
+            string line;
+            while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                if (!Commands.Run(line))
+                    break;
+            }
+            if (Host.QuitRequested)
+                Console.WriteLine("Application.Quit");
+        }
+
+        /// <summary>The folder holding assets/: the current directory or one above it, else one above the executable.</summary>
+        static string RepoRoot()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
+                {
+                    if (Directory.Exists(Path.Combine(dir, "assets")))
+                        return dir;
+                }
+            }
+            return Directory.GetCurrentDirectory();
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Starts the game headless at a scene, on a fresh profile folder, from the repo root.</summary>
+    public static class TestGame
+    {
+        public static string Root { get { return RepoRoot(); } }
+
+        static string RepoRoot([CallerFilePath] string file = "")
+        {
+            string dir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+            if (!Directory.Exists(Path.Combine(dir, "assets")))
+                dir = Environment.GetEnvironmentVariable("GAME_ROOT");
+            return dir;
+        }
+
+        public static void Start(string scene)
+        {
+            Host.Reset();
+            Directory.SetCurrentDirectory(Root);
+            Host.ProjectRoot = Root;
+            string profiles = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(profiles);
+            game.CProfileManager.ProfilesDirectory = profiles;
+            Scenes.RegisterAll();
+            Host.LoadScene(scene);
+            Host.Frame();
+        }
+    }
+}
