@@ -55,6 +55,8 @@ namespace Example
             case "rclick":
             {
                 GameObject go = Find(arg);
+                if (go && Camera.main)
+                    Host.MousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
                 if (go)
                     Host.Click(go, name == "click" ? 0 : 1);
                 break;
@@ -163,6 +165,11 @@ namespace Example
             return string.Format(Inv, "({0}x{1})", sprite.rect.width, sprite.rect.height);
         }
 
+        static string Number(float value)
+        {
+            return Mathf.Abs(value) < 1e6f ? (value + 0f).ToString("0.##", Inv) : value.ToString("0.#e0", Inv);
+        }
+
         static string Describe(GameObject go)
         {
             var sb = new StringBuilder();
@@ -197,14 +204,14 @@ namespace Example
                 sb.Append(" disabled");
             ScrollRect scroll = go.GetComponent<ScrollRect>();
             if (scroll)
-                sb.AppendFormat(Inv, " velocity=({0:0}, {1:0}) sensitivity={2:0.##}", scroll.velocity.x, scroll.velocity.y, scroll.scrollSensitivity);
+                sb.AppendFormat(Inv, " velocity=({0:0}, {1:0}) sensitivity={2:0.##}", scroll.velocity.x + 0f, scroll.velocity.y + 0f, scroll.scrollSensitivity);
             AudioSource audio = go.GetComponent<AudioSource>();
-            if (audio && audio.clip)
-                sb.AppendFormat(Inv, " audio={0} volume={1:0.00}{2}", audio.clip.name, audio.volume, audio.isPlaying ? " playing" : string.Empty);
+            if (audio)
+                sb.AppendFormat(Inv, " audio={0} volume={1:0.00}{2}", audio.clip ? audio.clip.name : "none", audio.volume, audio.isPlaying ? " playing" : string.Empty);
             RectTransform rect = go.transform as RectTransform;
             Vector2 pos = rect ? rect.anchoredPosition : (Vector2)go.transform.localPosition;
             if (pos != Vector2.zero)
-                sb.AppendFormat(Inv, " at ({0:0.##}, {1:0.##})", pos.x, pos.y);
+                sb.Append(" at (").Append(Number(pos.x)).Append(", ").Append(Number(pos.y)).Append(')');
             return sb.ToString();
         }
     }

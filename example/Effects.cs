@@ -1,4 +1,3 @@
-using System.Reflection;
 using game;
 using UnityEngine;
 using UnityEngine.Events;
@@ -50,7 +49,7 @@ namespace Example
             Piece("arrow_left", arrow, -0.3f, 0);
             Piece("arrow_right", arrow, 0.3f, 0);
             MiddleImageAnimator arrowAnimator = arrow.AddComponent<MiddleImageAnimator>();
-            Serialized(arrowAnimator, "RotationSpeed", 1f);
+            LevelCommon.Set(arrowAnimator, "RotationSpeed", 1f);
             Button leftButton = left.AddComponent<Button>();
             leftButton.onClick.AddListener(() => arrowAnimator.SetFirstState(0));
             leftButton.onClick.AddListener(() => arrowAnimator.SetSecondState(0));
@@ -73,7 +72,7 @@ namespace Example
             GameObject fireworks = new GameObject("fireworks");
             ChainOfInteraction chain = fireworks.AddComponent<ChainOfInteraction>();
             chain.FullTime = 3;
-            chain.Times = new float[0];
+            chain.Times = new float[] { 1, 3 };
             chain.Interactions = new UnityEvent[3];
             for (int i = 0; i < 3; i++)
             {
@@ -82,9 +81,7 @@ namespace Example
                 chain.Interactions[i] = new UnityEvent();
                 chain.Interactions[i].AddListener(() => shot.SetActive(true));
             }
-            CLevelConfig config = Object.FindObjectOfType<CLevelConfig>();
-            if (config)
-                config.EndLevelEvent.AddListener(chain.StartInteraction);
+            Host.Find("LevelConfig").GetComponent<CLevelConfig>().EndLevelEvent.AddListener(chain.StartInteraction);
         }
 
         /// <summary>The walk of a bird or an animal: BaseAnimal sets its speed and, where declared, its facing.</summary>
@@ -104,12 +101,6 @@ namespace Example
             go.transform.localPosition = new Vector3(x, y);
             go.AddComponent<SpriteRenderer>().sprite = Art.Blank(name);
             return go;
-        }
-
-        /// <summary>A private serialized field, set as the scene file would set it.</summary>
-        static void Serialized(object component, string field, object value)
-        {
-            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
         }
     }
 }

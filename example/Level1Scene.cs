@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using game;
 using Interactable;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using static Example.LevelCommon;
 
 namespace Example
@@ -11,8 +10,9 @@ namespace Example
     /// Level_1, the camp: the level's common parts, roads from the workers' home along y = 0 with a
     /// branch to each object, and its staged objects: a berry bush (free food, carried home), a
     /// forest (wood, carried to the sawmill), the sawmill (a RefiningBuilding of wood, repaired for
-    /// a goal), a field that grows by itself (E_TIME, its food drops to collect) and the house (two
-    /// workers, the other goal).
+    /// a goal), a field that grows with no walking worker (E_TIME; its food drops to collect), the
+    /// house (two workers, the other goal; its goal sprite is named by the award it counts,
+    /// ach_city) and stones on the road, a danger that workers go round until they clear it.
     /// </summary>
     public static class Level1Scene
     {
@@ -23,7 +23,7 @@ namespace Example
 
         static void Build()
         {
-            Sprite houseGoal = Art.Blank("level1_house_goal");
+            Sprite houseGoal = Art.Blank("ach_city");
             Sprite sawmillGoal = Art.Blank("level1_sawmill_goal");
             Settings settings = new Settings
             {
@@ -35,12 +35,14 @@ namespace Example
                 Skills = new List<CLevelConfig.Skill> {
                     new CLevelConfig.Skill { skill = E_SKILL_TYPE.E_SKILL_FAST_SPEED, needTime = 10 },
                     new CLevelConfig.Skill { skill = E_SKILL_TYPE.E_SKILL_FREEZE, needTime = 20 },
-                    new CLevelConfig.Skill { skill = E_SKILL_TYPE.E_SKILL_PLUS_RES_3, needTime = 30 } },
+                    new CLevelConfig.Skill { skill = E_SKILL_TYPE.E_SKILL_PLUS_RES_3, needTime = 30 },
+                    new CLevelConfig.Skill { skill = E_SKILL_TYPE.E_SKILL_MORE_RES, needTime = 40 } },
                 Home = new Vector3(-6, 0, 0),
                 Workers = 2,
-                //                 0 home        1            2           3           4 bush       5 forest    6 sawmill   7 field      8 house      9
-                RoadPoints = new[] { new Vector3(-6, 0), new Vector3(-3, 0), new Vector3(0, 0), new Vector3(3, 0), new Vector3(-3, 3), new Vector3(0, 3), new Vector3(3, 3), new Vector3(0, -3), new Vector3(3, -3), new Vector3(6, 0) },
-                RoadEdges = new[] { 0, 1, 1, 2, 2, 3, 1, 4, 2, 5, 3, 6, 2, 7, 3, 8, 3, 9 },
+                // 0 home, 1-3 the road along y = 0, 4 bush, 5 forest, 6 sawmill, 7 field, 8 house, 9 the road's east end,
+                // 10 the stones between 2 and 3 (until they are cleared the road goes round by 7 and 8)
+                RoadPoints = new[] { new Vector3(-6, 0), new Vector3(-3, 0), new Vector3(0, 0), new Vector3(3, 0), new Vector3(-3, 3), new Vector3(0, 3), new Vector3(3, 3), new Vector3(0, -3), new Vector3(3, -3), new Vector3(6, 0), new Vector3(1.5f, 0) },
+                RoadEdges = new[] { 0, 1, 1, 2, 2, 10, 10, 3, 1, 4, 2, 5, 3, 6, 2, 7, 3, 8, 7, 8, 3, 9 },
             };
             Parts p = AddCommon(settings);
             Sprite[] r = p.Resources;
@@ -58,6 +60,11 @@ namespace Example
             InteractableObject field = AddStaged("field", new Vector3(0, -3.4f), "level1_field", -1,
                 Stage("grow", Res(r[Food], 5), Res(r[Food], 15), 3f, Need(E_PEOPLE_TYPE.E_TIME, "Idle")));
             field.gameObject.AddComponent<DropIncomController>();
+
+            State clear = Stage("clear", null, Res(r[Stone], 10), 3f, Need(E_PEOPLE_TYPE.E_WORKER, "Dig"));
+            InteractableObject stones = AddStaged("stones", new Vector3(1.5f, 0.3f), "level1_stones", -1, clear);
+            Set(stones, "dangerWeight", 1);
+            clear.interaction.EndInteraction.AddListener(Deactivate(stones.transform.Find("image").gameObject));
 
             AddStaged("house", new Vector3(3, -3.4f), "level1_house", -1,
                 Stage("build", Res(r[Wood], 10, r[Food], 10), Res(r[Gold], 10, houseGoal, 1), 4f,

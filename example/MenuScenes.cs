@@ -5,6 +5,7 @@ using Interactable;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Example
@@ -16,6 +17,9 @@ namespace Example
     /// </summary>
     public static class MenuScenes
     {
+        /// <summary>The build's flags, given to GameController's serialized build_type.</summary>
+        public static BUILDS_TYPE BuildType = BUILDS_TYPE.STANDART;
+
         public static void Register()
         {
             Host.RegisterScene("LoadMenuScene", LoadMenuScene);
@@ -30,7 +34,7 @@ namespace Example
         static void LoadMenuScene()
         {
             GameController gameController = new GameObject("GameController").AddComponent<GameController>();
-            Set(gameController, "build_type", BUILDS_TYPE.STANDART);
+            Set(gameController, "build_type", BuildType);
             foreach (string cursor in new[] { "game_cursor", "hit_cursor", "finger_cursor", "build_cursor", "attack_cursor", "heal_cursor", "click_up_cursor", "click_down_cursor" })
                 Set(gameController, cursor, new Texture2D(32, 32, TextureFormat.DXT1, false) { name = cursor });
 
@@ -157,6 +161,7 @@ namespace Example
             CLoadingScene loading = UI("Loading", canvas.transform).AddComponent<CLoadingScene>();
             UI("Line", loading.transform);
             loading.progress = UI("Progress", loading.transform).AddComponent<Image>();
+            loading.progress.sprite = Art.Blank("progress_bar", 400, 16);
             Label("PressAnyKey", loading.progress.transform, "Press any key");
             GameObject info = UI("LevelInfo", loading.transform);
             loading.Name = Label("Name", info.transform, string.Empty);
@@ -177,7 +182,7 @@ namespace Example
                 for (int i = 1; i <= captions[c - 1]; i++)
                 {
                     cartoon.strings.Add("Cartoon" + c + "_" + i);
-                    cartoon.isSoftMusic.Add(i > 1);
+                    cartoon.isSoftMusic.Add(i == 2);
                     UI("Picture" + i, cartoon.transform).AddComponent<Image>().sprite = Art.Blank("cartoon" + c + "_" + i, 800, 600);
                 }
                 if (previous)
@@ -246,6 +251,15 @@ namespace Example
 
             const int levels = 5;
             Railroad railroad = new GameObject("WorldRailroad").AddComponent<Railroad>();
+            // No script of the game starts the map's railroad (in a level CLevelController does):
+            // the scene starts it once it is loaded.
+            UnityAction<Scene, LoadSceneMode> start = null;
+            start = (scene, mode) =>
+            {
+                SceneManager.sceneLoaded -= start;
+                railroad.OnLevelStart();
+            };
+            SceneManager.sceneLoaded += start;
             GameObject empty = new GameObject("Empty");
             empty.transform.SetParent(railroad.transform, false);
             empty.transform.position = new Vector3(-100, -100, 0);
@@ -329,7 +343,7 @@ namespace Example
                 text.rectTransform.anchoredPosition = new Vector2(0, -30 * i);
                 text.gameObject.AddComponent<Button>().onClick.AddListener(() => guide.SetActivIndexByCurentGroup(label));
             }
-            UI("Pointer", levels.transform).AddComponent<Image>();
+            UI("Pointer", levels.transform).AddComponent<Image>().sprite = Art.Blank("pointer");
             Btn("ButtonUP", levels.transform, () => guide.moveGroup(-1)).interactable = false;
             Btn("ButtonDown", levels.transform, () => guide.moveGroup(1));
 
@@ -344,6 +358,34 @@ namespace Example
             Btn("Close", panel.transform, () => panel.SetActive(false));
             panel.SetActive(false);
             return panel;
+        }
+
+        /// <summary>
+        /// The guide book of a level scene (Level_N): the guide panel on the level's page and the
+        /// level's hints (GuideController, keys G&lt;N&gt;_str_1...), each opened by its button.
+        /// </summary>
+        public static void LevelGuide(Transform ui)
+        {
+            GameObject guide = GuidePanel(ui);
+            Btn("GuideButton", ui, () => guide.SetActive(true));
+
+            GameObject hints = UI("HintsPanel", ui);
+            GuideController controller = hints.AddComponent<GuideController>();
+            controller.IndexText = Label("Index", hints.transform, string.Empty);
+            controller.CurentText = Label("Text", hints.transform, string.Empty);
+            controller.InactivColor = Color.gray;
+            controller.Loups = new List<Image>();
+            for (int i = 0; i < 5; i++)
+            {
+                Image loup = UI("Loup" + i, hints.transform).AddComponent<Image>();
+                loup.sprite = Art.Blank("loup");
+                controller.Loups.Add(loup);
+            }
+            Btn("Next", hints.transform, controller.GoNext);
+            Btn("Prev", hints.transform, controller.GoPriv);
+            Btn("Close", hints.transform, controller.OnOff);
+            hints.SetActive(false);
+            Btn("HintsButton", ui, controller.OnOff);
         }
 
         static GameObject UI(string name, Transform parent)

@@ -3,6 +3,7 @@ using BangGame;
 using game;
 using MiniGame;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Example
@@ -42,7 +43,7 @@ namespace Example
 
         static void BuildBangGame()
         {
-            GameObject camera = Child(null, "Main Camera", 0, 0);
+            GameObject camera = Child(null, "Main Camera");
             camera.transform.position = new Vector3(0, 0, -10);
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
@@ -95,7 +96,6 @@ namespace Example
             Button playButton = play.AddComponent<Button>();
             playButton.onClick.AddListener(controller.Play);
             playButton.onClick.AddListener(() => play.SetActive(false));
-            Label(play, "caption", "Play");
 
             GameObject result = Child(ui, "level_result_panel");
             ResultPanel panel = result.AddComponent<ResultPanel>();
@@ -114,7 +114,7 @@ namespace Example
             go.AddComponent<PolygonCollider2D>();
             Target target = go.AddComponent<Target>();
             target.isBlockPlace = scores;
-            target.Effect = new UnityEngine.Events.UnityEvent();
+            target.Effect = new UnityEvent();
             if (scores)
                 target.Effect.AddListener(target.AddScore);
             else
@@ -145,11 +145,6 @@ namespace Example
         /// <summary>The model viewer: models under "3D", a cone each, textured from assets/textures.</summary>
         static void BuildHelper3D()
         {
-            GameObject camera = Child(null, "Main Camera");
-            camera.transform.position = new Vector3(0, 1, -10);
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-
             GameObject models = Child(null, "3D");
             Model(models, "corn", 10);
             Model(models, "corn_low", 5).SetActive(false);

@@ -10,8 +10,11 @@ namespace Example
     /// </summary>
     public static class Program
     {
-        public static void Main()
+        /// <summary>An argument names the build's flags, e.g. "STANDART, CHEATS"; the default is a standard build.</summary>
+        public static void Main(string[] args)
         {
+            if (args.Length > 0)
+                MenuScenes.BuildType = (game.BUILDS_TYPE)Enum.Parse(typeof(game.BUILDS_TYPE), string.Join(" ", args));
             Directory.SetCurrentDirectory(RepoRoot());
             Host.ProjectRoot = Directory.GetCurrentDirectory();
             Scenes.RegisterAll();

@@ -48,7 +48,7 @@ namespace game
 				Image medal = award.GetComponent<Image>();
 				medal.sprite = medals[Mathf.Max(reached - 1, 0)];
 				medal.color = reached > 0 ? Color.white : new Color(0, 0, 0, 0.25f);
-				award.GetComponentInChildren<Text>().text = title + " " + count + (reached < levels.Length ? "/" + levels[reached] : string.Empty);
+				award.GetComponentInChildren<Text>(true).text = title + " " + count + (reached < levels.Length ? "/" + levels[reached] : string.Empty);
 			}
 		}
 	}

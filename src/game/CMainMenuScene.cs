@@ -49,11 +49,13 @@ namespace game
 		{
 		    var prop = CProfileManager.getProperty("Map_Dialog");
 
-			// Until the map dialog flag is set, the cartoon plays first and then continues to
-			// MapScene.
+			// The first time the cartoon plays and then continues to MapScene; the flag set here
+			// sends later games straight to MapScene.
 			if (prop <= 0) 
 			{
 				CProfileManager.SetString("AfterCartooneScene","MapScene");	
+				CProfileManager.setProperty("Map_Dialog", 1);
+				CProfileManager.saveProfile();
 				CSceneManager.Instance.moveToScene("cartoon_1");
 			}
 			else
@@ -62,6 +64,7 @@ namespace game
 
 		public void MoveToAllCartoonScene() 
 		{
+			CProfileManager.SetString("AfterCartooneScene","MainMenuScene");
 			CSceneManager.Instance.moveToScene("AllCartoon");
 		}
 	}

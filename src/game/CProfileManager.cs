@@ -33,7 +33,7 @@ namespace game
 		{
 			get
 			{
-				return profilesDirectory ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.productName);
+				return profilesDirectory ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), Application.productName);
 			}
 			set
 			{

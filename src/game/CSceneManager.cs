@@ -29,11 +29,15 @@ namespace game
 		}
 
 		/// <summary>
-		/// Goes to the named scene through the loading scene, or straight to it.
+		/// Goes to the named scene through the loading scene, or straight to it. A level scene,
+		/// "Level_<n>", makes n the current level.
 		/// </summary>
 		public void moveToScene(string name, bool isThroughLoading = true)
 		{
 			next_scene = name;
+			int level;
+			if (name.StartsWith("Level_") && int.TryParse(name.Substring(6), out level))
+				GameController.Current_level_number = level;
 			SceneManager.LoadScene(isThroughLoading ? loading_scene : name);
 		}
 

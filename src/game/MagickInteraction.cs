@@ -49,12 +49,11 @@ namespace game
             {
                 Debug.LogError("No interactableObject for magickInteraction");
             }
+            Initialize();
         }
 
         private void Start()
         {
-            Initialize();
-
             interactableObject.OnBubbleInfoUpdate.AddListener(AddSelfBubbleInfo);
 
             // A mirrored building would mirror the menu too, so the x scale is flipped back to

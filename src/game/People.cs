@@ -507,7 +507,7 @@ namespace game
 
         public void GoHome()
         {
-            if (IsInHome())
+            if (IsInHome() && isArrived)
             {
                 Arrived();
                 return;

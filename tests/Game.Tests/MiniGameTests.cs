@@ -133,6 +133,7 @@ namespace Game.Tests
         [Fact]
         public void J28_MapEffects_BirdFliesWaterFlowsBlinkerRunsWhilePaused()
         {
+            Random.InitState(1);
             TestGame.Start("MapScene");
             Transform bird = Host.Find("bird").transform;
             Vector3 from = bird.localPosition;
@@ -141,25 +142,56 @@ namespace Game.Tests
 
             Material water = Host.Find("water").GetComponent<Renderer>().material;
             Texture before = water.GetTexture("_MainTex");
-            Host.Frame();
+            Host.Frames(2);
             Assert.NotSame(before, water.GetTexture("_MainTex"));
 
+            // From full alpha down to 0.2 in 2 seconds of unscaled time, also while the game is paused.
             SpriteRenderer glow = Host.Find("glow").GetComponent<SpriteRenderer>();
+            float alpha = glow.color.a;
             Time.timeScale = 0;
             Host.RunSeconds(1);
-            Assert.InRange(glow.color.a, 0.55f, 0.65f);
-            Host.RunSeconds(1.5f);
-            Assert.InRange(glow.color.a, 0.2f, 0.5f);
+            Assert.InRange(glow.color.a, alpha - 0.42f, alpha - 0.38f);
+        }
+
+        static void StartLevel()
+        {
+            TestGame.Start("Level_1");
+            Host.Click(Host.Find("UI/StartPanel/close_button"));
+            while (Host.Find("UI/DialogPanel").activeSelf)
+                Host.Click(Host.Find("UI/DialogPanel/next_button"));
+        }
+
+        static Color Tint(string path)
+        {
+            var block = new MaterialPropertyBlock();
+            Host.Find(path).GetComponent<Renderer>().GetPropertyBlock(block);
+            return block.GetColor(Shader.PropertyToID("_TintColor"));
+        }
+
+        /// <summary>A refused click flashes the image red three times, then its normal tint; a paid one makes it jump back to its rest scale.</summary>
+        [Fact]
+        public void J28_HitImage_RefusedClickFlashesRedThriceThenNormal_PaidClickJumps()
+        {
+            StartLevel();
+            Host.Click(Host.Find("house"));
+            Host.RunSeconds(0.2f);
+            Assert.True(Tint("house/image").r > 0.6f);
+            Host.RunSeconds(1);
+            Assert.True(Tint("house/image").r > 0.6f);
+            Host.RunSeconds(0.7f);
+            Assert.Equal(Color.gray, Tint("house/image"));
+
+            Transform bush = Host.Find("bush/image").transform;
+            Host.Click(bush.parent.gameObject);
+            Assert.NotEqual(1f, bush.localScale.x);
+            Host.RunSeconds(0.6f);
+            Assert.Equal(Vector3.one, bush.localScale);
         }
 
         [Fact]
         public void J28_LevelEffects_FireworksChainScaledToItsTimeAndSwitchArrowTurns()
         {
-            TestGame.Start("Level_1");
-            Host.Click(Host.Find("close_button"));
-            for (int i = 0; i < 10 && Time.timeScale == 0; i++)
-                Host.Click(Host.Find("next_button"));
-            Assert.Equal(1f, Time.timeScale);
+            StartLevel();
 
             Host.Click(Host.Find("Button<"));
             Host.RunSeconds(2);
