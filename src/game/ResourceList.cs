@@ -58,12 +58,12 @@ namespace game
         }
 
         /// <summary>
-        /// Only the level's base resources are shown (HUD, drops, bubble rows); any other resource
-        /// is hidden: counted by the level but never shown.
+        /// The level's base resources and the worker icons of its bubble are shown (HUD, drops,
+        /// bubble rows); any other resource is hidden: counted by the level but never shown.
         /// </summary>
         public static bool IsNeedShow(Sprite res)
         {
-            return isBase(res);
+            return isBase(res) || (CLevelController.Instance && Array.IndexOf(CLevelController.Instance.Bubble.PeopleTypeToSprite, res) >= 0);
         }
 
         public static bool isBase(Sprite res)

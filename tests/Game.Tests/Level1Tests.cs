@@ -182,6 +182,7 @@ namespace Game.Tests
             Host.RunSeconds(0.5f);
             Assert.Equal("House", Text("UI/bubble/title"));
             Assert.Equal("10", Text("UI/bubble/income/text0"));
+            Assert.Equal("2", Text("UI/bubble/workers/text0"));
 
             Click("house");
             Assert.Equal(10, Stock("food_res"));
