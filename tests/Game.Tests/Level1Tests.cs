@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+using static Game.Tests.TestGame;
+
 namespace Game.Tests
 {
     /// <summary>Level_1 (J13-J16, J21-J25): the level's start, economy, workers, staged objects, skills, timing, menu, awards, cheats.</summary>
@@ -37,19 +39,6 @@ namespace Game.Tests
         static void Click(string path, int button = 0) { Host.Click(Host.Find(path), button); }
 
         static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
-
-        /// <summary>The HUD count of a base resource (0 while its slot is unused).</summary>
-        static int Stock(string resource)
-        {
-            Transform inventory = Host.Find("UI/HUD/inventory").transform;
-            for (int i = 0; i < 6; i++)
-            {
-                Transform slot = inventory.GetChild(i);
-                if (slot.gameObject.activeSelf && slot.Find("icon").GetComponent<Image>().sprite.name == resource)
-                    return int.Parse(slot.GetChild(1).GetComponent<Text>().text);
-            }
-            return 0;
-        }
 
         static CWorker[] Workers() { return Object.FindObjectsOfType<CWorker>(); }
 

@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+using static Game.Tests.TestGame;
+
 namespace Game.Tests
 {
     /// <summary>Level_2 (J17 special objects, J18 obstacles, J20 market and older objects) and Level_3 (J19 railroad).</summary>
@@ -41,19 +43,6 @@ namespace Game.Tests
         {
             Sprite sprite = ResourceList.BaseResources.First(s => s.name == resource);
             CLevelController.Instance.AddResource(new ResourceList(new KeyValuePair<Sprite, int>(sprite, count)));
-        }
-
-        /// <summary>The HUD count of a base resource (0 while its slot is unused).</summary>
-        static int Stock(string resource)
-        {
-            Transform inventory = Host.Find("UI/HUD/inventory").transform;
-            for (int i = 0; i < 6; i++)
-            {
-                Transform slot = inventory.GetChild(i);
-                if (slot.gameObject.activeSelf && slot.Find("icon").GetComponent<Image>().sprite.name == resource)
-                    return int.Parse(slot.GetChild(1).GetComponent<Text>().text);
-            }
-            return 0;
         }
 
         static T Of<T>(string path) { return Host.Find(path).GetComponent<T>(); }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using Example;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +34,19 @@ namespace Game.Tests
             Scenes.RegisterAll();
             Host.LoadScene(scene);
             Host.Frame();
+        }
+
+        /// <summary>The HUD count of a base resource (0 while its slot is unused).</summary>
+        public static int Stock(string resource)
+        {
+            Transform inventory = Host.Find("UI/HUD/inventory").transform;
+            for (int i = 0; i < 6; i++)
+            {
+                Transform slot = inventory.GetChild(i);
+                if (slot.gameObject.activeSelf && slot.Find("icon").GetComponent<Image>().sprite.name == resource)
+                    return int.Parse(slot.GetChild(1).GetComponent<Text>().text);
+            }
+            return 0;
         }
     }
 }
