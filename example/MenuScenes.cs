@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using game;
 using Interactable;
 using UnityEngine;
@@ -7,6 +6,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Example.LevelCommon;
 
 namespace Example
 {
@@ -437,12 +437,6 @@ namespace Example
         static AudioClip Clip(string name)
         {
             return new AudioClip { name = name };
-        }
-
-        /// <summary>Sets a serialized field that is not public, as the scene file would.</summary>
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
     }
 }
