@@ -116,6 +116,13 @@ namespace Example
         /// <summary>By name, by path from a root, or else by the end of its path ("Panel/Ok").</summary>
         static GameObject Find(string path)
         {
+            int hash = path.LastIndexOf('#');
+            if (hash > 0)
+            {
+                GameObject parent = Find(path.Substring(0, hash));
+                int index = int.Parse(path.Substring(hash + 1));
+                return parent && index < parent.transform.childCount ? parent.transform.GetChild(index).gameObject : null;
+            }
             GameObject go = Host.Find(path);
             foreach (GameObject root in Host.Roots())
             {
