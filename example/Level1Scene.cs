@@ -45,6 +45,7 @@ namespace Example
                 RoadEdges = new[] { 0, 1, 1, 2, 2, 10, 10, 3, 1, 4, 2, 5, 3, 6, 2, 7, 3, 8, 7, 8, 3, 9 },
             };
             Parts p = AddCommon(settings);
+            MenuScenes.LevelGuide(p.UI);
             Sprite[] r = p.Resources;
 
             AddStaged("bush", new Vector3(-3, 3.4f), "level1_bush", 0,

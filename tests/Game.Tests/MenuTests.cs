@@ -386,5 +386,25 @@ namespace Game.Tests
             Click(Guide + "/Levels/L5");
             Assert.Equal("Level 45", Text(Guide + "/CurentLevel"));
         }
+
+        [Fact]
+        public void J12_TheLevelsGuideShowsItsPageAndItsHintsPauseTheGame()
+        {
+            TestGame.Start("LoadMenuScene");
+            CSceneManager.Instance.moveToScene("Level_2", false);
+            Host.Frame();
+            Click("UI/GuideButton");
+            Assert.Equal("Level 2", Text("UI/GuidePanel/CurentLevel"));
+            Assert.False(Go("UI/GuidePanel/Levels").activeSelf);
+            Click("UI/HintsButton");
+            Assert.Equal(0, Time.timeScale);
+            Assert.Equal("1/2", Text("UI/HintsPanel/Index"));
+            Click("UI/HintsPanel/Next");
+            Click("UI/HintsPanel/Next");
+            Assert.Equal("A workshop with more workers earns more.", Text("UI/HintsPanel/Text"));
+            Assert.False(Go("UI/HintsPanel/Loup2").activeSelf);
+            Click("UI/HintsPanel/Close");
+            Assert.Equal(1, Time.timeScale);
+        }
     }
 }
