@@ -83,7 +83,11 @@ namespace Example
                 break;
             }
             case "load":
-                Host.LoadScene(arg);
+                // As the game moves: CSceneManager hands a level's number on.
+                if (game.CSceneManager.Instance)
+                    game.CSceneManager.Instance.moveToScene(arg, false);
+                else
+                    Host.LoadScene(arg);
                 Host.Frame();
                 break;
             case "print":

@@ -38,6 +38,12 @@ namespace Example
             foreach (string cursor in new[] { "game_cursor", "hit_cursor", "finger_cursor", "build_cursor", "attack_cursor", "heal_cursor", "click_up_cursor", "click_down_cursor" })
                 Set(gameController, cursor, new Texture2D(32, 32, TextureFormat.DXT1, false) { name = cursor });
 
+            // The cartoons' music, kept across scenes with the GameController.
+            GameObject music = new GameObject("Music");
+            music.transform.SetParent(gameController.transform, false);
+            AudioSource musicSource = music.AddComponent<AudioSource>();
+            musicSource.clip = Art.Clip("cartoon_music", 120);
+            musicSource.loop = true;
             new GameObject("SceneManager").AddComponent<CSceneManager>();
             new GameObject("AwardLevelsHolder").AddComponent<CAwardLevelsHolder>();
 
@@ -137,7 +143,7 @@ namespace Example
         {
             Panel panel = MakePanel("SettingsPanel", parent, menu);
             SettingsPanelControl control = panel.gameObject.AddComponent<SettingsPanelControl>();
-            panel.gameObject.AddComponent<AudioSource>().clip = Clip("example_sound");
+            panel.gameObject.AddComponent<AudioSource>().clip = Art.Clip("example_sound");
 
             control.soundSlider = UI("SoundSlider", panel.transform).AddComponent<Slider>();
             control.soundSlider.onValueChanged.AddListener(_ => control.applySettings());
@@ -217,6 +223,7 @@ namespace Example
             Label("Header", info.transform, string.Empty);
             Label("Text", info.transform, string.Empty);
             Btn("Close", info.transform, () => info.gameObject.SetActive(false));
+            Btn("Play", info.transform, info.Play);
             info.gameObject.SetActive(false);
             for (int level = 1; level <= 2; level++)
             {
@@ -251,15 +258,6 @@ namespace Example
 
             const int levels = 5;
             Railroad railroad = new GameObject("WorldRailroad").AddComponent<Railroad>();
-            // No script of the game starts the map's railroad (in a level CLevelController does):
-            // the scene starts it once it is loaded.
-            UnityAction<Scene, LoadSceneMode> start = null;
-            start = (scene, mode) =>
-            {
-                SceneManager.sceneLoaded -= start;
-                railroad.OnLevelStart();
-            };
-            SceneManager.sceneLoaded += start;
             GameObject empty = new GameObject("Empty");
             empty.transform.SetParent(railroad.transform, false);
             empty.transform.position = new Vector3(-100, -100, 0);
@@ -331,7 +329,7 @@ namespace Example
         {
             GameObject panel = UI("GuidePanel", parent);
             GuidePanelController guide = panel.AddComponent<GuidePanelController>();
-            guide.BookClip = Clip("book");
+            guide.BookClip = Art.Clip("book");
             Label("CurentLevel", panel.transform, string.Empty);
             UI("ScreenImage", panel.transform).AddComponent<Image>();
 
@@ -432,11 +430,6 @@ namespace Example
             onExit.callback.AddListener(_ => exit());
             trigger.triggers.Add(onEnter);
             trigger.triggers.Add(onExit);
-        }
-
-        static AudioClip Clip(string name)
-        {
-            return new AudioClip { name = name };
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Interactable
         /// </summary>
         public void SetSpriteBy(int i)
         {
-            index = System.Math.Clamp(i, 0, sprites.Count - 1);
+            index = Mathf.Clamp(i, 0, sprites.Count - 1);
             GetComponent<SpriteRenderer>().sprite = sprites[index];
         }
 

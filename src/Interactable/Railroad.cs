@@ -9,6 +9,16 @@ namespace Interactable
         List<RailPart> path = new List<RailPart>();
         List<RailObject> objects = new List<RailObject>();
 
+        /// <summary>
+        /// In a level CLevelController starts the railroad; elsewhere (the map) it starts itself.
+        /// </summary>
+        void Start()
+        {
+            if (CLevelController.Instance)
+                return;
+            OnLevelStart();
+        }
+
         public void OnLevelStart()
         {
             Transform partsHolder = transform.Find("PartsHolder");

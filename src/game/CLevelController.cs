@@ -277,6 +277,8 @@ namespace game
 
         public void SetLevelComplete()
         {
+            if (isLevelComplete)
+                return;
             isLevelComplete = true;
             if (CLevelTiming.Instance)
                 CLevelTiming.Instance.StopTimer();

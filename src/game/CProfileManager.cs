@@ -12,7 +12,7 @@ namespace game
 	/// A profile is one file per player, "&lt;name&gt;.profile": its int properties (the difficulty
 	/// among them), one "key=value" a line, closed by a "hash=" line with the SHA-256 of those lines,
 	/// so a file changed outside the game no longer matches. The common store, "common.settings",
-	/// holds the same lines without a check and is written at every change.
+	/// holds the same lines without a check. Setters change memory; saveProfile writes both.
 	/// A property never set reads 0.
 	/// </summary>
 	public static class CProfileManager {
@@ -84,10 +84,14 @@ namespace game
 			CurrentProfileDifficulty = difficulty;
 		}
 
+		/// <summary>
+		/// Writes the current profile, if one is loaded, and the common store.
+		/// </summary>
 		public static void saveProfile()
 		{
 			if (isExist())
 				writeProfile(currentName, properties);
+			saveCommon();
 		}
 
 		/// <summary>
@@ -222,13 +226,11 @@ namespace game
 		public static void SetString(string key, string value)
 		{
 			Common[key] = value;
-			saveCommon();
 		}
 
 		public static void DeleteKey(string key)
 		{
-			if (Common.Remove(key))
-				saveCommon();
+			Common.Remove(key);
 		}
 
 		public static int getCommonProperty(string key)

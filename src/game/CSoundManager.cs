@@ -5,8 +5,8 @@ namespace game
 {
 	/// <summary>
 	/// The game's volumes. A sound plays on the caller's AudioSource at the sound volume; the
-	/// cartoons' music plays on an AudioSource of its own ("Music", kept across scenes) at the music
-	/// volume, or at half of it while soft.
+	/// cartoons' music plays on the AudioSource of the persistent "Music" object, made (without a
+	/// clip) where no scene holds one, at the music volume, or at half of it while soft.
 	/// </summary>
 	public static class CSoundManager {
 
@@ -63,10 +63,14 @@ namespace game
 		{
 			if (!music)
 			{
-				GameObject musicObject = new GameObject("Music");
-				Object.DontDestroyOnLoad(musicObject);
-				music = musicObject.AddComponent<AudioSource>();
-				music.loop = true;
+				GameObject musicObject = GameObject.Find("Music");
+				if (!musicObject)
+				{
+					musicObject = new GameObject("Music");
+					Object.DontDestroyOnLoad(musicObject);
+					musicObject.AddComponent<AudioSource>().loop = true;
+				}
+				music = musicObject.GetComponent<AudioSource>();
 			}
 			SetCartuneSoftPlay(isSoft);
 			music.Play();

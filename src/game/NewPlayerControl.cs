@@ -331,6 +331,7 @@ namespace game{
 			else 
 			{
 				CProfileManager.SetString( "last_player_name" , defaultValue );
+				CProfileManager.saveProfile();
 				playerNameOnButton.text = string.Empty;
 				ActivateCreatePanel( true );
 			}
@@ -379,8 +380,8 @@ namespace game{
 					CProfileManager.DeleteKey( "last_player_name" );
 					return false;
 				default:
-					CProfileManager.saveProfile();
 					CProfileManager.SetString( "last_player_name" , name );
+					CProfileManager.saveProfile();
 					return true;
 			}
 			

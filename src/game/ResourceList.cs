@@ -16,10 +16,10 @@ namespace game
         /// </summary>
         public static Sprite[] BaseResources { get; set; }
 
-        private static readonly ResourceList emptyResourceList = new ResourceList() { isReadOnly = true };
+        private static readonly ResourceList emptyResourceList = new ResourceList();
 
         /// <summary>
-        /// One shared empty list; any change to it throws.
+        /// One shared empty list.
         /// </summary>
         public static ResourceList EmptyResourceList
         {
@@ -33,9 +33,6 @@ namespace game
         private List<Sprite> resources = new List<Sprite>();
         [SerializeField]
         private List<int> counts = new List<int>();
-
-        [NonSerialized]
-        private bool isReadOnly;
 
         public ResourceList()
         {
@@ -80,7 +77,6 @@ namespace game
             }
             set
             {
-                CheckWritable();
                 int index = resources.IndexOf(res);
                 if (index < 0)
                 {
@@ -99,7 +95,6 @@ namespace game
         /// </summary>
         public void Add(Sprite res, int count)
         {
-            CheckWritable();
             if (resources.Contains(res))
             {
                 throw new ArgumentException("The resource is already in the list: " + res);
@@ -146,7 +141,6 @@ namespace game
 
         public void Clear()
         {
-            CheckWritable();
             resources.Clear();
             counts.Clear();
         }
@@ -163,7 +157,6 @@ namespace game
 
         private void RemoveAll(Predicate<int> match)
         {
-            CheckWritable();
             for (int i = counts.Count - 1; i >= 0; i--)
             {
                 if (match(counts[i]))
@@ -217,14 +210,6 @@ namespace game
                 result.AddResource(pair.Key, -pair.Value);
             }
             return result;
-        }
-
-        private void CheckWritable()
-        {
-            if (isReadOnly)
-            {
-                throw new InvalidOperationException("ResourceList.EmptyResourceList is shared and cannot be changed");
-            }
         }
     }
 }

@@ -304,8 +304,12 @@ namespace Game.Tests
             Host.Frames(2);
             Click("forest");
             Click("forest", 1);
-            Host.Press(KeyCode.KeypadEnter);
-            Host.Frames(2);
+            // A completed level completes once: a second finish adds nothing.
+            for (int i = 0; i < 2; i++)
+            {
+                Host.Press(KeyCode.KeypadEnter);
+                Host.Frames(2);
+            }
             CProfileManager.loadProfile("tester");
             Assert.Equal(11, CProfileManager.getProperty("ach_heand"));
         }

@@ -279,6 +279,7 @@ namespace Game.Tests
             Assert.StartsWith("Far in the west", Text("Canvas/Text"));
             AudioSource music = Get<AudioSource>("Music");
             Assert.True(music.isPlaying);
+            Assert.Equal("cartoon_music", music.clip.name);
             Assert.Equal(0.8f, music.volume);
 
             Click("Canvas/Text");
@@ -304,10 +305,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J7_J8_TheLoadingSceneFillsItsBarShowsTheLevelAndLetsItIn()
+        public void J7_J8_TheMapsPlayGoesThroughTheLoadingSceneIntoItsLevel()
         {
-            TestGame.Start("LoadMenuScene");
-            CSceneManager.Instance.moveToScene("Level_2");
+            MapAfterPlaying();
+            Click("Canvas_UI/MapView/Content/Level2");
+            Click("Canvas_UI/InfoPanel/Play");
             Host.Frame();
             Image bar = Get<Image>("Canvas/Loading/Progress");
             Assert.False(Go("Canvas/Loading/Line").activeSelf);
@@ -320,6 +322,7 @@ namespace Game.Tests
             Assert.Equal("LoadingScene", Scene);
             Host.RunSeconds(1.5f);
             Assert.Equal("Level_2", Scene);
+            Assert.Equal("Episode 2", Text("UI/StartPanel/content/Episode"));
         }
 
         /// <summary>The map after playing: medals of levels 1 and 2, 150 wood.</summary>
