@@ -9,7 +9,7 @@ namespace Example
 {
     /// <summary>
     /// The typed commands: frames N, seconds S, key/hold/release NAME (a KeyCode), click/rclick/hover
-    /// PATH, type PATH TEXT (into an InputField, or a number onto a Slider), load SCENE, print [PATH],
+    /// PATH, type PATH TEXT (into an InputField, or a number onto a Slider or a Dropdown), load SCENE, print [PATH],
     /// quit. PATH is an object's name or its path from a root ("a/b/c"). Blank lines and lines
     /// starting with '#' are skipped.
     /// </summary>
@@ -40,7 +40,9 @@ namespace Example
                 Host.RunSeconds(float.Parse(arg, Inv));
                 break;
             case "key":
-                Host.Press(Key(arg));
+                Host.KeyDown(Key(arg));
+                Host.Frame();
+                Host.KeyUp(Key(arg));
                 Host.Frame();
                 break;
             case "hold":
@@ -55,10 +57,11 @@ namespace Example
             case "rclick":
             {
                 GameObject go = Find(arg);
-                if (go && Camera.main)
-                    Host.MousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
                 if (go)
+                {
+                    PointAt(go);
                     Host.Click(go, name == "click" ? 0 : 1);
+                }
                 break;
             }
             case "hover":
@@ -66,6 +69,7 @@ namespace Example
                 GameObject go = Find(arg);
                 if (go)
                 {
+                    PointAt(go);
                     Host.Pointed = go;
                     Host.Frame();
                 }
@@ -78,6 +82,8 @@ namespace Example
                 string text = cut < 0 ? string.Empty : arg.Substring(cut + 1);
                 if (go && go.GetComponent<Slider>())
                     go.GetComponent<Slider>().value = float.Parse(text, Inv);
+                else if (go && go.GetComponent<Dropdown>())
+                    go.GetComponent<Dropdown>().value = int.Parse(text, Inv);
                 else if (go)
                     Host.TypeText(go.GetComponent<InputField>(), text);
                 break;
@@ -110,6 +116,13 @@ namespace Example
                 break;
             }
             return true;
+        }
+
+        /// <summary>The pointer moves over the object, as the main camera sees it.</summary>
+        static void PointAt(GameObject go)
+        {
+            if (Camera.main)
+                Host.MousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
         static KeyCode Key(string name)
@@ -204,6 +217,20 @@ namespace Example
             SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
             if (sprite)
                 sb.Append(" sprite=").Append(SpriteName(sprite.sprite));
+            if (sprite && sprite.color != Color.white)
+                sb.Append(" color=").Append(sprite.color);
+            Renderer renderer = go.GetComponent<Renderer>();
+            if (renderer)
+                foreach (string property in Host.PropertyBlock(renderer))
+                    sb.Append(' ').Append(property);
+            Animator animator = go.GetComponent<Animator>();
+            if (animator)
+            {
+                sb.Append(animator.enabled ? " animator" : " animator off");
+                string[] states = Host.AnimatorStates(animator);
+                for (int layer = 0; layer < states.Length; layer++)
+                    sb.Append(layer == 0 ? "=" : ",").Append(states[layer]).Append('@').Append(Number(animator.GetCurrentAnimatorStateInfo(layer).normalizedTime));
+            }
             Toggle toggle = go.GetComponent<Toggle>();
             if (toggle)
                 sb.Append(toggle.isOn ? " on" : " off");
@@ -223,6 +250,9 @@ namespace Example
             Vector2 pos = rect ? rect.anchoredPosition : (Vector2)go.transform.localPosition;
             if (pos != Vector2.zero)
                 sb.Append(" at (").Append(Number(pos.x)).Append(", ").Append(Number(pos.y)).Append(')');
+            Vector3 turn = go.transform.localRotation.eulerAngles;
+            if (turn != Vector3.zero)
+                sb.Append(" turned (").Append(Number(turn.x)).Append(", ").Append(Number(turn.y)).Append(", ").Append(Number(turn.z)).Append(')');
             return sb.ToString();
         }
     }

@@ -80,6 +80,9 @@ namespace Example
             playerControl.playerNameOnButton = Label("Text", playersButton.transform, string.Empty);
             Btn("Settings", buttons.transform, settings.Open);
             Btn("Quit", buttons.transform, mainMenu.QuitGame);
+
+            // A tutorial hint, which the settings close when hints are turned off.
+            Label("Hint", canvas.transform, "Standart starts the game; Players keeps each player's progress.").gameObject.AddComponent<CTutorialHint>();
         }
 
         /// <summary>The players panel: five slots, the mode toggles and its create, delete and message panels.</summary>
@@ -207,6 +210,7 @@ namespace Example
         /// </summary>
         static void MapScene()
         {
+            Obj("Main Camera", null, new Vector3(0, 0, -50)).AddComponent<Camera>().gameObject.tag = "MainCamera";
             new GameObject("Awards").AddComponent<CInGameAwards>();
             WorldRailroad();
 

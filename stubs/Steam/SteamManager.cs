@@ -1,4 +1,4 @@
-// Stand-in for Steam (an outside service): keeps the achievements the game reports to it.
+// Stand-in for Steam (an outside service): keeps and logs the achievements the game reports to it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +11,7 @@ namespace game
 		public void SetAchievement(string key)
 		{
 			Achievements.Add(key);
+			Debug.Log("Steam achievement: " + key);
 		}
 	}
 }

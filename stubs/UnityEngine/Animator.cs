@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: Animator with its parameters and a small host-given state machine (AnimatorController).
+// Stand-in for the Unity engine: Animator with its parameters and a small host-given state machine (AnimatorController) whose states may carry animation events.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -10,7 +11,6 @@ namespace UnityEngine
     {
         public string name;
         public AnimatorControllerParameterType type;
-        public int nameHash => Animator.StringToHash(name);
     }
 
     public struct AnimatorStateInfo
@@ -30,7 +30,6 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : Object
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class Avatar : Object { }
@@ -49,13 +48,13 @@ namespace UnityEngine
             public string name;
             public int layer, shortHash, fullHash;
             public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+            public List<KeyValuePair<string, int>> events = new List<KeyValuePair<string, int>>();
         }
 
         internal class Transition
         {
             public int layer, param;
             public string from, to;
-            public bool isTrigger, value;
         }
 
         internal readonly List<List<StateDef>> layers = new List<List<StateDef>>();
@@ -73,18 +72,19 @@ namespace UnityEngine
         public AnimatorController Trigger(string trigger, string toState, string fromState = null, int layer = 0)
         {
             Parameter(trigger, AnimatorControllerParameterType.Trigger);
-            return AddTransition(new Transition { layer = layer, param = Animator.StringToHash(trigger), from = fromState, to = toState, isTrigger = true });
-        }
-
-        public AnimatorController OnBool(string param, bool value, string toState, string fromState = null, int layer = 0)
-        {
-            Parameter(param, AnimatorControllerParameterType.Bool);
-            return AddTransition(new Transition { layer = layer, param = Animator.StringToHash(param), from = fromState, to = toState, value = value });
+            return AddTransition(new Transition { layer = layer, param = Animator.StringToHash(trigger), from = fromState, to = toState });
         }
 
         public AnimatorController Behaviour(string state, StateMachineBehaviour b, int layer = 0)
         {
             (Find(state, layer) ?? Add(state, layer)).behaviours.Add(b);
+            return this;
+        }
+
+        // An animation event of the state: on entering it the object's scripts get the named method, with the argument where it takes an int.
+        public AnimatorController Event(string state, string function, int argument = 0, int layer = 0)
+        {
+            (Find(state, layer) ?? Add(state, layer)).events.Add(new KeyValuePair<string, int>(function, argument));
             return this;
         }
 
@@ -126,13 +126,13 @@ namespace UnityEngine
         [SerializeField] Avatar m_Avatar;
 
         readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
-        readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         readonly HashSet<int> m_Triggers = new HashSet<int>();
 
         // Current state per layer: with a controller its State, else what Play named.
         List<AnimatorController.StateDef> m_Current;
         readonly Dictionary<int, AnimatorStateInfo> m_Played = new Dictionary<int, AnimatorStateInfo>();
+        readonly Dictionary<int, float> m_Times = new Dictionary<int, float>();
 
         public Avatar avatar { get => m_Avatar; set => m_Avatar = value; }
 
@@ -162,15 +162,10 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) { m_Floats[id] = value; }
 
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => m_Ints.TryGetValue(id, out int v) ? v : 0;
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) { m_Ints[id] = value; }
-
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => m_Bools.TryGetValue(id, out bool v) ? v : m_Triggers.Contains(id);
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-        public void SetBool(int id, bool value) { m_Bools[id] = value; Evaluate(); }
+        public void SetBool(int id, bool value) { m_Bools[id] = value; }
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) { m_Triggers.Add(id); Evaluate(); }
@@ -183,7 +178,7 @@ namespace UnityEngine
             if (m_Current != null && layerIndex >= 0 && layerIndex < m_Current.Count && m_Current[layerIndex] != null)
             {
                 AnimatorController.StateDef s = m_Current[layerIndex];
-                return new AnimatorStateInfo(s.fullHash, s.shortHash, 0f);
+                return new AnimatorStateInfo(s.fullHash, s.shortHash, m_Times.TryGetValue(layerIndex, out float t) ? t : 0f);
             }
             return m_Played.TryGetValue(layerIndex, out AnimatorStateInfo info) ? info : default(AnimatorStateInfo);
         }
@@ -202,7 +197,7 @@ namespace UnityEngine
             {
                 if (layer >= 0 && l != layer) continue;
                 AnimatorController.StateDef s = m_Controller.Find(stateName, l);
-                if (s != null) { Enter(s); Evaluate(); return; }
+                if (s != null) { Enter(s, normalizedTime); Evaluate(); return; }
             }
             Debug.LogWarning("Animator.GotoState: State could not be found");
         }
@@ -219,7 +214,7 @@ namespace UnityEngine
             {
                 if (layer >= 0 && l != layer) continue;
                 AnimatorController.StateDef s = m_Controller.Find(stateNameHash, l);
-                if (s != null) { Enter(s); Evaluate(); return; }
+                if (s != null) { Enter(s, normalizedTime); Evaluate(); return; }
             }
             Debug.LogWarning("Animator.GotoState: State could not be found");
         }
@@ -233,15 +228,35 @@ namespace UnityEngine
             Evaluate();
         }
 
-        void Enter(AnimatorController.StateDef s)
+        // Play's time is kept as given; any other entry starts the state at 0.
+        void Enter(AnimatorController.StateDef s, float normalizedTime = float.NegativeInfinity)
         {
-            AnimatorController.StateDef old = m_Current[s.layer];
-            if (old != null)
-                foreach (StateMachineBehaviour b in old.behaviours.ToArray())
-                    if (b) b.OnStateExit(this, new AnimatorStateInfo(old.fullHash, old.shortHash, 1f), old.layer);
             m_Current[s.layer] = s;
+            m_Times[s.layer] = Math.Max(0f, normalizedTime);
             foreach (StateMachineBehaviour b in s.behaviours.ToArray())
                 if (b) b.OnStateEnter(this, new AnimatorStateInfo(s.fullHash, s.shortHash, 0f), s.layer);
+            foreach (KeyValuePair<string, int> e in s.events) Fire(e.Key, e.Value);
+        }
+
+        // Animation events reach the awoken scripts of a live, active object.
+        void Fire(string function, int argument)
+        {
+            if (!Engine.CanWake(m_GameObject) || !m_GameObject.activeInHierarchy) return;
+            foreach (Component c in m_GameObject.m_Components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || mb.m_Destroyed || !mb.m_Awoken) continue;
+                const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                MethodInfo m = mb.GetType().GetMethod(function, any, null, new[] { typeof(int) }, null);
+                if (m != null) Engine.Guard(() => m.Invoke(mb, new object[] { argument }));
+                else if ((m = mb.GetType().GetMethod(function, any, null, Type.EmptyTypes, null)) != null) Engine.Guard(() => m.Invoke(mb, null));
+            }
+        }
+
+        // The current state's name per layer, for the host (null where there is none).
+        internal string[] StateNames()
+        {
+            EnsureStates();
+            return m_Current != null ? m_Current.ConvertAll(s => s?.name).ToArray() : new string[0];
         }
 
         // Fires the transitions whose condition holds (any-state ones first), until none does.
@@ -257,7 +272,7 @@ namespace UnityEngine
                 {
                     AnimatorController.Transition t = Pick(layer, true) ?? Pick(layer, false);
                     if (t == null) continue;
-                    if (t.isTrigger) consumed.Add(t.param);
+                    consumed.Add(t.param);
                     Enter(m_Controller.Find(t.to, layer));
                     fired = true;
                 }
@@ -273,9 +288,7 @@ namespace UnityEngine
             {
                 if (t.layer != layer || (t.from == null) != anyState) continue;
                 if (!anyState && (cur == null || cur.name != t.from)) continue;
-                if (t.isTrigger ? !m_Triggers.Contains(t.param) : GetBool(t.param) != t.value) continue;
-                // A bool from any state does not re-enter the state it leads to (it would fire forever).
-                if (anyState && !t.isTrigger && cur != null && cur.name == t.to) continue;
+                if (!m_Triggers.Contains(t.param)) continue;
                 return t;
             }
             return null;

@@ -59,6 +59,12 @@ namespace UnityEngine
 
         public static void TypeText(InputField field, string text) { field.HostType(text); }
 
+        // The current state of each layer of an Animator with a controller.
+        public static string[] AnimatorStates(Animator animator) => animator.StateNames();
+
+        // The values set in a renderer's property block, as "name=value".
+        public static string[] PropertyBlock(Renderer renderer) => renderer.m_Block.Describe();
+
         public static GameObject Find(string pathOrName)
         {
             List<GameObject> pool = new List<GameObject>();
@@ -435,7 +441,7 @@ namespace UnityEngine
 
         static void Pointer()
         {
-            GameObject now = Object.Alive(Host.Pointed) ? Host.Pointed : null;
+            GameObject now = Hit(Object.Alive(Host.Pointed) ? Host.Pointed : null);
             if (!ReferenceEquals(now, s_LastPointed))
             {
                 GameObject old = Object.Alive(s_LastPointed) ? s_LastPointed : null;
@@ -459,6 +465,22 @@ namespace UnityEngine
                 MouseMessage(pressed, "OnMouseUp");
                 if (ReferenceEquals(pressed, now) && Object.Alive(now)) UIClick(now);
             }
+        }
+
+        // As Unity's mouse messages: the point of a pointed collider goes to the active collider nearest the
+        // camera that holds it (the pointed one at equal depth); anything else stays as pointed.
+        static GameObject Hit(GameObject pointed)
+        {
+            Collider2D own = (object)pointed != null ? pointed.GetComponent<Collider2D>() : null;
+            if ((object)own == null || !own.isActiveAndEnabled || !CanWake(pointed)) return pointed;
+            Vector2 point = own.bounds.center;
+            Camera cam = Camera.main;
+            float Depth(Collider2D c) => cam ? Vector3.Dot(c.transform.position - cam.transform.position, cam.transform.rotation * Vector3.forward) : c.transform.position.z;
+            GameObject best = pointed;
+            float bestDepth = Depth(own);
+            foreach (Collider2D c in FindLoaded<Collider2D>(false))
+                if (c.OverlapPoint(point) && Depth(c) < bestDepth) { best = c.m_GameObject; bestDepth = Depth(c); }
+            return best;
         }
 
         static void MouseMessage(GameObject go, string message)

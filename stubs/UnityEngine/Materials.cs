@@ -7,16 +7,19 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
+        static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
 
         // The same name always gives the same id.
         public static int PropertyToID(string name)
         {
             lock (s_Ids)
             {
-                if (!s_Ids.TryGetValue(name, out int id)) { id = s_Ids.Count + 1; s_Ids[name] = id; }
+                if (!s_Ids.TryGetValue(name, out int id)) { id = s_Ids.Count + 1; s_Ids[name] = id; s_Names[id] = name; }
                 return id;
             }
         }
+
+        internal static string NameOf(int id) { lock (s_Ids) return s_Names.TryGetValue(id, out string name) ? name : id.ToString(); }
     }
 
     // The values a Material or a MaterialPropertyBlock holds, by property id.
@@ -26,11 +29,20 @@ namespace UnityEngine
         internal readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
         internal readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
         internal readonly Dictionary<int, Vector2> offsets = new Dictionary<int, Vector2>();
-        internal readonly Dictionary<int, Vector2> scales = new Dictionary<int, Vector2>();
 
-        internal bool isEmpty => floats.Count + colors.Count + textures.Count + offsets.Count + scales.Count == 0;
+        internal bool isEmpty => floats.Count + colors.Count + textures.Count + offsets.Count == 0;
 
-        internal void Clear() { floats.Clear(); colors.Clear(); textures.Clear(); offsets.Clear(); scales.Clear(); }
+        internal void Clear() { floats.Clear(); colors.Clear(); textures.Clear(); offsets.Clear(); }
+
+        // The values a property block holds, as "name=value".
+        internal string[] Describe()
+        {
+            List<string> list = new List<string>();
+            foreach (var kv in floats) list.Add(Shader.NameOf(kv.Key) + "=" + kv.Value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+            foreach (var kv in colors) list.Add(Shader.NameOf(kv.Key) + "=" + kv.Value);
+            foreach (var kv in textures) list.Add(Shader.NameOf(kv.Key) + "=" + (kv.Value != null ? kv.Value.name : "none"));
+            return list.ToArray();
+        }
 
         internal void CopyFrom(PropertyStore o)
         {
@@ -39,7 +51,6 @@ namespace UnityEngine
             foreach (var kv in o.colors) colors[kv.Key] = kv.Value;
             foreach (var kv in o.textures) textures[kv.Key] = kv.Value;
             foreach (var kv in o.offsets) offsets[kv.Key] = kv.Value;
-            foreach (var kv in o.scales) scales[kv.Key] = kv.Value;
         }
     }
 
@@ -59,7 +70,6 @@ namespace UnityEngine
         }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => m_Props.floats.TryGetValue(nameID, out float v) ? v : 0f;
@@ -76,10 +86,7 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
         public void SetTexture(int nameID, Texture value) { m_Props.textures[nameID] = value; }
 
-        public Vector2 GetTextureOffset(string name) => m_Props.offsets.TryGetValue(Shader.PropertyToID(name), out Vector2 v) ? v : Vector2.zero;
         public void SetTextureOffset(string name, Vector2 value) { m_Props.offsets[Shader.PropertyToID(name)] = value; }
-        public Vector2 GetTextureScale(string name) => m_Props.scales.TryGetValue(Shader.PropertyToID(name), out Vector2 v) ? v : Vector2.one;
-        public void SetTextureScale(string name, Vector2 value) { m_Props.scales[Shader.PropertyToID(name)] = value; }
     }
 
     public sealed class MaterialPropertyBlock
@@ -119,7 +126,6 @@ namespace UnityEngine
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
-        public int vertexCount => m_Vertices.Length;
 
         public int[] triangles
         {

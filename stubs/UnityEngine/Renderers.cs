@@ -6,7 +6,7 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
         bool m_Owned;
-        readonly PropertyStore m_Block = new PropertyStore();
+        internal readonly PropertyStore m_Block = new PropertyStore();
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
@@ -27,7 +27,6 @@ namespace UnityEngine
             set { m_Material = value; m_Owned = true; }
         }
 
-        public bool HasPropertyBlock() => !m_Block.isEmpty;
         public void GetPropertyBlock(MaterialPropertyBlock properties) { properties.m_Props.CopyFrom(m_Block); }
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -43,7 +42,6 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_FlipX;
-        [SerializeField] bool m_FlipY;
         [SerializeField] Vector2 m_Size = Vector2.one;
 
         // Setting a sprite makes size the sprite's size in world units.
@@ -55,7 +53,6 @@ namespace UnityEngine
 
         public Color color { get => m_Color; set => m_Color = value; }
         public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
     }
 

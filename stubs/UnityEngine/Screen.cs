@@ -8,13 +8,6 @@ namespace UnityEngine
         public static int width => s_Width;
         public static int height => s_Height;
         public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-            fullScreen = fullscreen;
-        }
     }
 
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }

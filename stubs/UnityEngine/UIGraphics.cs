@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic

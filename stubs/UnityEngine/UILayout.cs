@@ -6,13 +6,11 @@ namespace UnityEngine.UI
     {
         [SerializeField] float m_ScrollSensitivity = 1f;
         [SerializeField] Scrollbar m_VerticalScrollbar;
-        [SerializeField] Scrollbar m_HorizontalScrollbar;
         Vector2 m_Velocity;
 
         public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
         public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
-        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set => m_HorizontalScrollbar = value; }
     }
 }
 

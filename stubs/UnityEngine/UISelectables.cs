@@ -8,23 +8,11 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor;
-        public Color highlightedColor;
-        public Color pressedColor;
-        public Color selectedColor;
         public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
-            normalColor = new Color(1f, 1f, 1f, 1f),
-            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-            pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
-            selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-            disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f
+            disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f)
         };
     }
 
@@ -76,26 +64,16 @@ namespace UnityEngine.UI
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] float m_MinValue;
-        [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, false); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, false); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, false); } }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
-        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
-
-        void Set(float input, bool sendCallback)
+        // From 0 to 1, as a slider's default range.
+        public virtual float value
         {
-            float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) v = Mathf.Round(v);
-            if (m_Value == v) return;
-            m_Value = v;
-            if (sendCallback) m_OnValueChanged.Invoke(v);
+            get => m_Value;
+            set { float v = Mathf.Clamp01(value); if (m_Value == v) return; m_Value = v; m_OnValueChanged.Invoke(v); }
         }
     }
 
@@ -129,7 +107,6 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public OnValidateInput onValidateInput { get => m_OnValidateInput; set => m_OnValidateInput = value; }
-        public bool isFocused { get; private set; }
 
         public string text
         {
@@ -137,7 +114,7 @@ namespace UnityEngine.UI
             set { string v = value ?? ""; if (m_Text == v) return; m_Text = v; m_OnValueChanged.Invoke(v); }
         }
 
-        public void ActivateInputField() { isFocused = true; }
+        public void ActivateInputField() { }
 
         // Typing: each char goes through onValidateInput (a returned '\0' drops it), then into text.
         internal void HostType(string s)
@@ -168,7 +145,6 @@ namespace UnityEngine.UI
         [SerializeField] int m_Value;
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get => m_Options; set => m_Options = value ?? new List<OptionData>(); }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public int value
@@ -187,7 +163,5 @@ namespace UnityEngine.UI
         {
             foreach (string s in options) m_Options.Add(new OptionData(s));
         }
-
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
     }
 }

@@ -108,6 +108,9 @@ namespace Game.Tests
             Click("bush");
             RunUntil(() => Stock("food_res") == 10 && AllHome(), 15);
             Click("forest");
+            // The work animation's events switch the worker's tools: the axe to chop.
+            RunUntil(() => Workers().Any(w => w.transform.Find("image/axe").gameObject.activeSelf), 15);
+            Assert.DoesNotContain(Workers(), w => w.transform.Find("image/basket").gameObject.activeSelf);
             CWorker worker = null;
             RunUntil(() => (worker = Workers().FirstOrDefault(w => w.BagContainsKey(ResourceList.BaseResources[1]))) != null, 15);
             Assert.Equal("sawmill", worker.GetTarget().name);
@@ -116,6 +119,7 @@ namespace Game.Tests
             RunUntil(() => (lowest = Mathf.Min(lowest, worker.transform.position.y)) < 0 && Stock("wood_res") == 10, 15);
             Assert.Equal(-3, lowest, 1);
             RunUntil(() => worker.IsInHome(), 15);
+            Assert.False(worker.transform.Find("image/axe").gameObject.activeSelf);
         }
 
         [Fact]

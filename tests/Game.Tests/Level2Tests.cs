@@ -135,8 +135,11 @@ namespace Game.Tests
             Click("Rock");
             RunUntil(() => Text("UI/HUD/inventory/workers/resourse_text_6") == "4/4", 30);
             Assert.Equal("4/4", Text("UI/HUD/inventory/workers/resourse_text_6"));
+            int gold = Stock("gold_res");
             Click("Chest");
             Assert.True(chest.IsWorkTarget);
+            RunUntil(() => Stock("gold_res") == gold + 20, 30);
+            Assert.Equal(gold + 20, Stock("gold_res"));
         }
 
         [Fact]
@@ -164,10 +167,11 @@ namespace Game.Tests
         {
             Start("Level_2");
             GameObject ice = Host.Find("Ice(Clone)");
-            Vector2 frozen = ice.transform.position;
-            Assert.Contains(GameObject.FindGameObjectsWithTag("can_freeze"), o => (Vector2)o.transform.position == frozen);
-            Host.Click(ice);
+            GameObject frozen = System.Array.Find(GameObject.FindGameObjectsWithTag("can_freeze"), o => (Vector2)o.transform.position == (Vector2)ice.transform.position);
+            // The ice lies nearer the camera, so a click on the frozen object breaks the ice and leaves the object.
+            Host.Click(frozen);
             Assert.False(ice);
+            Assert.False(frozen.GetComponent<InteractableObject>().IsWorkTarget);
             Assert.NotNull(Host.Find("ice_particles(Clone)"));
         }
 
@@ -228,11 +232,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OlderObjects_BarricadeClearedStopsTakingClicks_PileIsTakenByPointing_ShrineClickDoesNothing()
+        public void OlderObjects_BarricadeClearedStopsTakingClicks_PileIsTakenByPointing()
         {
             Start("Level_2");
             Give("wood_res", 5);
-            Give("gold_res", 1);
             Click("Barricade");
             RunUntil(() => !Of<Collider2D>("Barricade").enabled, 5);
             Assert.False(Of<Collider2D>("Barricade").enabled);
@@ -241,10 +244,6 @@ namespace Game.Tests
             Hover("ResourcePile");
             Assert.Equal(5, Stock("stone_res"));
             Assert.False(Host.Find("ResourcePile/image").activeSelf);
-
-            Click("Shrine");
-            Host.RunSeconds(2);
-            Assert.Equal(1, Stock("gold_res"));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Game.Tests
         static string Text(string path) { return Get<Text>(path).text; }
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static string ProfileFile(string name) { return Path.Combine(CProfileManager.ProfilesDirectory, name + ".profile"); }
-        static void Esc() { Host.Press(KeyCode.Escape); Host.Frame(); }
+        static void Esc() { Host.Press(KeyCode.Escape); Host.Frames(2); }
 
         /// <summary>The services of LoadMenuScene, then the main menu as the logos open it.</summary>
         static void MainMenu()
@@ -236,6 +236,13 @@ namespace Game.Tests
             MenuWithPlayer("Ann");
             Assert.Equal("game_cursor", Cursor.texture.name);
             Click(Menu + "/Buttons/Settings");
+            Click(Settings + "/Hints");
+            Assert.True(Go("Canvas/Hint").activeSelf);
+            Click(Settings + "/Hints");
+            Assert.False(Go("Canvas/Hint").activeSelf);
+            // The example sound plays when idle: once its clip has ended it plays again.
+            Get<Slider>(Settings + "/SoundSlider").value = 0.4f;
+            Host.RunSeconds(1.5f);
             Get<Slider>(Settings + "/SoundSlider").value = 0.5f;
             Get<Slider>(Settings + "/MusicSlider").value = 0.8f;
             AudioSource example = Get<AudioSource>(Settings);

@@ -151,6 +151,11 @@ namespace Game.Tests
             Time.timeScale = 0;
             Host.RunSeconds(1);
             Assert.InRange(glow.color.a, alpha - 0.42f, alpha - 0.38f);
+
+            // The clouds' animation time follows the pointer across the screen.
+            Host.MousePosition = new Vector3(Screen.width * 0.75f, 0);
+            Host.Frame();
+            Assert.Equal(0.75f, Host.Find("clouds").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
         }
 
         static void StartLevel()
