@@ -40,10 +40,9 @@ namespace Example
                 Host.RunSeconds(float.Parse(arg, Inv));
                 break;
             case "key":
-                Host.KeyDown(Key(arg));
-                Host.Frame();
-                Host.KeyUp(Key(arg));
-                Host.Frame();
+                // The press's frame, then one that sees the key released.
+                Host.Press(Key(arg));
+                Host.Frames(2);
                 break;
             case "hold":
                 Host.KeyDown(Key(arg));

@@ -185,29 +185,23 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            EnsureStates();
-            if (m_Controller == null)
-            {
-                int l = Math.Max(layer, 0);
-                m_Played[l] = new AnimatorStateInfo(StringToHash((l == 0 ? "Base Layer" : "Layer " + l) + "." + stateName),
-                    StringToHash(stateName), Math.Max(0f, normalizedTime));
-                return;
-            }
-            for (int l = 0; l < m_Controller.layers.Count; l++)
-            {
-                if (layer >= 0 && l != layer) continue;
-                AnimatorController.StateDef s = m_Controller.Find(stateName, l);
-                if (s != null) { Enter(s, normalizedTime); Evaluate(); return; }
-            }
-            Debug.LogWarning("Animator.GotoState: State could not be found");
+            int l = Math.Max(layer, 0);
+            Play(StringToHash(stateName), StringToHash((l == 0 ? "Base Layer" : "Layer " + l) + "." + stateName), layer, normalizedTime);
         }
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
+            Play(stateNameHash, stateNameHash, layer, normalizedTime);
+        }
+
+        // With a controller the state of that hash is entered (in the given layer, or the first holding it);
+        // without one the played state is only recorded, under the full path hash given.
+        void Play(int stateNameHash, int fullPathHash, int layer, float normalizedTime)
+        {
             EnsureStates();
             if (m_Controller == null)
             {
-                m_Played[Math.Max(layer, 0)] = new AnimatorStateInfo(stateNameHash, stateNameHash, Math.Max(0f, normalizedTime));
+                m_Played[Math.Max(layer, 0)] = new AnimatorStateInfo(fullPathHash, stateNameHash, Math.Max(0f, normalizedTime));
                 return;
             }
             for (int l = 0; l < m_Controller.layers.Count; l++)

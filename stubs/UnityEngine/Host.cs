@@ -479,7 +479,10 @@ namespace UnityEngine
             GameObject best = pointed;
             float bestDepth = Depth(own);
             foreach (Collider2D c in FindLoaded<Collider2D>(false))
-                if (c.OverlapPoint(point) && Depth(c) < bestDepth) { best = c.m_GameObject; bestDepth = Depth(c); }
+            {
+                float depth = Depth(c);
+                if (depth < bestDepth && c.OverlapPoint(point)) { best = c.m_GameObject; bestDepth = depth; }
+            }
             return best;
         }
 

@@ -36,6 +36,15 @@ namespace Game.Tests
                 Host.Click(Host.Find("UI/DialogPanel/next_button"));
         }
 
+        /// <summary>Level 1 after its intro, with the bush's 10 food gathered and the workers home.</summary>
+        static void StartWithFirstFood()
+        {
+            Start();
+            SkipIntro();
+            Click("bush");
+            RunUntil(() => Stock("food_res") == 10 && AllHome(), 15);
+        }
+
         static void Click(string path, int button = 0) { Host.Click(Host.Find(path), button); }
 
         static string Text(string path) { return Host.Find(path).GetComponent<Text>().text; }
@@ -103,10 +112,7 @@ namespace Game.Tests
         [Fact]
         public void WorkerCarriesWoodToTheSawmillRoundTheStonesThenWalksHome()
         {
-            Start();
-            SkipIntro();
-            Click("bush");
-            RunUntil(() => Stock("food_res") == 10 && AllHome(), 15);
+            StartWithFirstFood();
             Click("forest");
             // The work animation's events switch the worker's tools: the axe to chop.
             RunUntil(() => Workers().Any(w => w.transform.Find("image/axe").gameObject.activeSelf), 15);
@@ -125,10 +131,7 @@ namespace Game.Tests
         [Fact]
         public void ClickedStageShowsProgressOnItsIconAndARightClickBeforeWorkRefunds()
         {
-            Start();
-            SkipIntro();
-            Click("bush");
-            RunUntil(() => Stock("food_res") == 10 && AllHome(), 15);
+            StartWithFirstFood();
 
             Click("forest");
             Assert.Equal(5, Stock("food_res"));
@@ -148,10 +151,7 @@ namespace Game.Tests
         [Fact]
         public void TimeStageStartsWithoutAWalkingWorkerAndItsDropsAreCollected()
         {
-            Start();
-            SkipIntro();
-            Click("bush");
-            RunUntil(() => Stock("food_res") == 10 && AllHome(), 15);
+            StartWithFirstFood();
             Click("field");
             Assert.Equal(5, Stock("food_res"));
             Assert.True(Host.Find("field").GetComponent<InteractableObject>().IsWorkInProgress);
@@ -167,10 +167,7 @@ namespace Game.Tests
         [Fact]
         public void HoverShowsTheBubbleAndAStageThatCannotBePaidInFullTakesNothing()
         {
-            Start();
-            SkipIntro();
-            Click("bush");
-            RunUntil(() => Stock("food_res") == 10 && AllHome(), 15);
+            StartWithFirstFood();
             Host.Pointed = Host.Find("house");
             Host.RunSeconds(0.5f);
             Assert.Equal("House", Text("UI/bubble/title"));
