@@ -222,6 +222,12 @@ namespace Example
             if (renderer)
                 foreach (string property in Host.PropertyBlock(renderer))
                     sb.Append(' ').Append(property);
+            if (renderer && renderer.sharedMaterial)
+                foreach (string property in Host.MaterialValues(renderer.sharedMaterial))
+                    sb.Append(" material.").Append(property);
+            MeshFilter filter = go.GetComponent<MeshFilter>();
+            if (filter && filter.sharedMesh)
+                sb.Append(" mesh=").Append(filter.sharedMesh.vertices.Length).Append(" vertices/").Append(filter.sharedMesh.triangles.Length / 3).Append(" triangles");
             Animator animator = go.GetComponent<Animator>();
             if (animator)
             {
@@ -247,11 +253,15 @@ namespace Example
                 sb.AppendFormat(Inv, " audio={0} volume={1:0.00}{2}", audio.clip ? audio.clip.name : "none", audio.volume, audio.isPlaying ? " playing" : string.Empty);
             RectTransform rect = go.transform as RectTransform;
             Vector2 pos = rect ? rect.anchoredPosition : (Vector2)go.transform.localPosition;
-            if (pos != Vector2.zero)
-                sb.Append(" at (").Append(Number(pos.x)).Append(", ").Append(Number(pos.y)).Append(')');
+            float depth = go.transform.localPosition.z;
+            if (pos != Vector2.zero || depth != 0)
+                sb.Append(" at (").Append(Number(pos.x)).Append(", ").Append(Number(pos.y)).Append(depth != 0 ? ", " + Number(depth) : string.Empty).Append(')');
             Vector3 turn = go.transform.localRotation.eulerAngles;
             if (turn != Vector3.zero)
                 sb.Append(" turned (").Append(Number(turn.x)).Append(", ").Append(Number(turn.y)).Append(", ").Append(Number(turn.z)).Append(')');
+            Vector3 scale = go.transform.localScale;
+            if (scale != Vector3.one)
+                sb.Append(" scale (").Append(Number(scale.x)).Append(", ").Append(Number(scale.y)).Append(", ").Append(Number(scale.z)).Append(')');
             return sb.ToString();
         }
     }

@@ -229,7 +229,7 @@ namespace Example
             Btn("Close", info.transform, () => info.gameObject.SetActive(false));
             Btn("Play", info.transform, info.Play);
             info.gameObject.SetActive(false);
-            for (int level = 1; level <= 2; level++)
+            for (int level = 1; level <= 3; level++)
             {
                 string key = "Level" + level;
                 Btn(key, content.transform, () => info.SetText(key));

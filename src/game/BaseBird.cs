@@ -21,22 +21,21 @@ namespace game
 
         /// <summary>
         /// Picks a uniform point on the rectangle's perimeter. Example: 20 by 11.2 gives a
-        /// perimeter of 62.4. Top and bottom x start at 0 rather than xMin, and the side y starts
-        /// at 0 rather than yMin.
+        /// perimeter of 62.4.
         /// </summary>
         protected override Vector3 getRandomPoint(Rect rectangle)
         {
             float k = UnityEngine.Random.Range(0f, (rectangle.width + rectangle.height) * 2);
             if (k < rectangle.width)
-                return new Vector3(k, rectangle.yMax);
+                return new Vector3(rectangle.xMin + k, rectangle.yMax);
             k -= rectangle.width;
             if (k < rectangle.height)
-                return new Vector3(rectangle.xMax, k);
+                return new Vector3(rectangle.xMax, rectangle.yMin + k);
             k -= rectangle.height;
             if (k < rectangle.width)
-                return new Vector3(k, rectangle.yMin);
+                return new Vector3(rectangle.xMin + k, rectangle.yMin);
             k -= rectangle.width;
-            return new Vector3(rectangle.xMin,k);
+            return new Vector3(rectangle.xMin, rectangle.yMin + k);
         }
     }
 }

@@ -81,14 +81,14 @@ namespace game
 		}
 
 		/// <summary>
-		/// Adds this level's gains to the stored totals. Calling it twice without resetting the
-		/// counts adds them twice.
+		/// Adds this level's gains to the stored totals and zeroes them, so each gain is added once.
 		/// </summary>
 		public void saveResults() 
 		{
-			foreach (var achievePair in level_awards) 
+			foreach (var key in new List<string>(level_awards.Keys)) 
 			{
-				CProfileManager.setProperty(achievePair.Key, CProfileManager.getProperty(achievePair.Key) + achievePair.Value);
+				CProfileManager.setProperty(key, CProfileManager.getProperty(key) + level_awards[key]);
+				level_awards[key] = 0;
 			}
 			CProfileManager.saveProfile ();			
 		}
@@ -193,9 +193,8 @@ namespace game
 			// means they are queued.
 			var waitTime = (lastStartTime + showTime) - Time.unscaledTime;
 			StartCoroutine(movePanel(achiev, waitTime, panel));
-			// This records when the call was made, not when the pop-up will show. Three pop-ups in
-			// one frame all wait about 3 s, so they overlap.
-			lastStartTime = Time.unscaledTime;
+			// This records when the pop-up will show, so the next one waits for its whole showTime.
+			lastStartTime = Time.unscaledTime + Mathf.Max(waitTime, 0);
 		} 
 
 		IEnumerator movePanel(Achievment achiev, float waitTime, RectTransform panel) 

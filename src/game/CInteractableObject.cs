@@ -99,14 +99,12 @@ namespace game
             if (!CUnitController.Instance.HeroesCanCame(workers_types, PlacePos, true))
             {
                 bubble.BadClickSound();
-                bubble.ShowDeficit();
                 return;
             }
             // A stage with a special requirement is not started by a click, as in StateController.
             if (stage.Price.SpecialRequirementsSprite || !CLevelController.Instance.PayPrice(stage.Price.Resources))
             {
                 bubble.NeedResourcesSound();
-                bubble.ShowDeficit();
                 return;
             }
 

@@ -190,14 +190,14 @@ namespace game
 		#region Common store
 
 		/// <summary>
-		/// Loaded from its file on first use.
+		/// Loaded from its file on first use; without a file, full volumes and hints on.
 		/// </summary>
 		private static Dictionary<string, string> Common
 		{
 			get
 			{
 				if (common == null)
-					common = File.Exists(commonPath) ? readLines(File.ReadAllText(commonPath)) : new Dictionary<string, string>();
+					common = File.Exists(commonPath) ? readLines(File.ReadAllText(commonPath)) : readLines("sound_volume=100\nmusic_volume=100\nisShowHint=1");
 				return common;
 			}
 		}

@@ -5,8 +5,8 @@ namespace game
 {
 	/// <summary>
 	/// The game's volumes. A sound plays on the caller's AudioSource at the sound volume; the
-	/// cartoons' music plays on the AudioSource of the persistent "Music" object, made (without a
-	/// clip) where no scene holds one, at the music volume, or at half of it while soft.
+	/// cartoons' music plays on the AudioSource of the persistent "Music" object, at the music
+	/// volume, or at half of it while soft.
 	/// </summary>
 	public static class CSoundManager {
 
@@ -62,16 +62,7 @@ namespace game
 		public static void StartCartuneSoftPlay(bool isSoft)
 		{
 			if (!music)
-			{
-				GameObject musicObject = GameObject.Find("Music");
-				if (!musicObject)
-				{
-					musicObject = new GameObject("Music");
-					Object.DontDestroyOnLoad(musicObject);
-					musicObject.AddComponent<AudioSource>().loop = true;
-				}
-				music = musicObject.GetComponent<AudioSource>();
-			}
+				music = GameObject.Find("Music").GetComponent<AudioSource>();
 			SetCartuneSoftPlay(isSoft);
 			music.Play();
 		}

@@ -422,6 +422,8 @@ namespace game
         public virtual void FreeMe()
         {   
             SetStateTrigger(trigerResetTask);
+            speed = run_speed;
+            StateMashine.SetFloat(floatSpeed, speed);
             GoHome();
         }
 

@@ -507,7 +507,7 @@ namespace game
 
         public void GoHome()
         {
-            if (IsInHome() && isArrived)
+            if (IsInHome())
             {
                 Arrived();
                 return;

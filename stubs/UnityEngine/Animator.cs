@@ -47,7 +47,6 @@ namespace UnityEngine
         {
             public string name;
             public int layer, shortHash, fullHash;
-            public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
             public List<KeyValuePair<string, int>> events = new List<KeyValuePair<string, int>>();
         }
 
@@ -73,12 +72,6 @@ namespace UnityEngine
         {
             Parameter(trigger, AnimatorControllerParameterType.Trigger);
             return AddTransition(new Transition { layer = layer, param = Animator.StringToHash(trigger), from = fromState, to = toState });
-        }
-
-        public AnimatorController Behaviour(string state, StateMachineBehaviour b, int layer = 0)
-        {
-            (Find(state, layer) ?? Add(state, layer)).behaviours.Add(b);
-            return this;
         }
 
         // An animation event of the state: on entering it the object's scripts get the named method, with the argument where it takes an int.
@@ -227,8 +220,6 @@ namespace UnityEngine
         {
             m_Current[s.layer] = s;
             m_Times[s.layer] = Math.Max(0f, normalizedTime);
-            foreach (StateMachineBehaviour b in s.behaviours.ToArray())
-                if (b) b.OnStateEnter(this, new AnimatorStateInfo(s.fullHash, s.shortHash, 0f), s.layer);
             foreach (KeyValuePair<string, int> e in s.events) Fire(e.Key, e.Value);
         }
 

@@ -31,7 +31,6 @@ namespace UnityEngine
         bool Ended => !m_Loop && m_Clip != null && Time.unscaledTime - m_Start >= m_Clip.length;
 
         public void Play() { m_Playing = true; m_Paused = false; m_Start = Time.unscaledTime; }
-        public void Stop() { m_Playing = false; m_Paused = false; }
         public void Pause() { if (!m_Paused) m_PausedAt = Time.unscaledTime; m_Paused = true; }
         public void UnPause() { if (m_Paused) m_Start += Time.unscaledTime - m_PausedAt; m_Paused = false; }
 

@@ -65,6 +65,9 @@ namespace UnityEngine
         // The values set in a renderer's property block, as "name=value".
         public static string[] PropertyBlock(Renderer renderer) => renderer.m_Block.Describe();
 
+        // The values set on a material, as "name=value".
+        public static string[] MaterialValues(Material material) => material.m_Props.Describe();
+
         public static GameObject Find(string pathOrName)
         {
             List<GameObject> pool = new List<GameObject>();

@@ -30,8 +30,6 @@ namespace UnityEngine
         internal readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
         internal readonly Dictionary<int, Vector2> offsets = new Dictionary<int, Vector2>();
 
-        internal bool isEmpty => floats.Count + colors.Count + textures.Count + offsets.Count == 0;
-
         internal void Clear() { floats.Clear(); colors.Clear(); textures.Clear(); offsets.Clear(); }
 
         // The values a property block holds, as "name=value".
@@ -41,6 +39,7 @@ namespace UnityEngine
             foreach (var kv in floats) list.Add(Shader.NameOf(kv.Key) + "=" + kv.Value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
             foreach (var kv in colors) list.Add(Shader.NameOf(kv.Key) + "=" + kv.Value);
             foreach (var kv in textures) list.Add(Shader.NameOf(kv.Key) + "=" + (kv.Value != null ? kv.Value.name : "none"));
+            foreach (var kv in offsets) list.Add(Shader.NameOf(kv.Key) + " offset=" + kv.Value);
             return list.ToArray();
         }
 
@@ -69,8 +68,6 @@ namespace UnityEngine
             m_Props.CopyFrom(source.m_Props);
         }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => m_Props.floats.TryGetValue(nameID, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
@@ -93,18 +90,13 @@ namespace UnityEngine
     {
         internal readonly PropertyStore m_Props = new PropertyStore();
 
-        public bool isEmpty => m_Props.isEmpty;
-        public void Clear() { m_Props.Clear(); }
-
         public void SetFloat(int nameID, float value) { m_Props.floats[nameID] = value; }
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public float GetFloat(int nameID) => m_Props.floats.TryGetValue(nameID, out float v) ? v : 0f;
         public void SetColor(int nameID, Color value) { m_Props.colors[nameID] = value; }
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public Color GetColor(int nameID) => m_Props.colors.TryGetValue(nameID, out Color v) ? v : default(Color);
         public void SetTexture(int nameID, Texture value) { m_Props.textures[nameID] = value; }
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public Texture GetTexture(int nameID) => m_Props.textures.TryGetValue(nameID, out Texture v) ? v : null;
     }
 
     public sealed class Mesh : Object
@@ -115,13 +107,6 @@ namespace UnityEngine
         int[] m_Triangles = new int[0];
 
         public Mesh() { }
-
-        internal Mesh(Mesh source)
-        {
-            name = source.name;
-            m_Vertices = source.vertices; m_Normals = source.normals; m_Uv = source.uv; m_Triangles = source.triangles;
-            bounds = source.bounds;
-        }
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
@@ -168,19 +153,7 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         [SerializeField] Mesh m_Mesh;
-        bool m_Owned;
 
-        public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; m_Owned = false; } }
-
-        // The first read gives this filter its own copy of the shared mesh (or a new mesh if there is none).
-        public Mesh mesh
-        {
-            get
-            {
-                if (!m_Owned || m_Mesh == null) { m_Mesh = m_Mesh != null ? new Mesh(m_Mesh) : new Mesh(); m_Owned = true; }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; m_Owned = true; }
-        }
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-
         // The cursor last set (stand-in only: Unity does not read it back).
         public static Texture2D texture { get; private set; }
         public static Vector2 hotspot { get; private set; }

@@ -280,7 +280,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AwardPopsUpAtItsThresholdAndCountsAreSavedAtTheResult()
+        public void AwardsPopUpInTurnAtTheirThresholdsAndCountsAreSavedOnce()
         {
             TestGame.Start("LoadMenuScene");
             CProfileManager.createProfile("tester");
@@ -301,18 +301,30 @@ namespace Game.Tests
             Assert.True(Host.Find("UI/AchievmentPanel").GetComponent<RectTransform>().anchoredPosition.y > -420);
             Assert.Equal(10, CProfileManager.getProperty("ach_heand"));
 
-            Host.Press(KeyCode.Alpha1);
-            Host.Frames(2);
+            // 50 TNT a press: bronze (20) and silver (100) show one after the other, after the first pop-up.
+            foreach (KeyCode key in new[] { KeyCode.Alpha5, KeyCode.Alpha5, KeyCode.Alpha5, KeyCode.Alpha1 })
+            {
+                Host.Press(key);
+                Host.Frames(2);
+            }
+            Host.RunSeconds(3.5f);
+            Assert.Equal("medal_bronze", Host.Find("UI/AchievmentPanel/image").GetComponent<Image>().sprite.name);
+            Host.RunSeconds(3);
+            Assert.Equal("medal_silver", Host.Find("UI/AchievmentPanel/image").GetComponent<Image>().sprite.name);
+            Host.RunSeconds(3);
+            Assert.Equal(-420, Host.Find("UI/AchievmentPanel").GetComponent<RectTransform>().anchoredPosition.y);
             Click("forest");
             Click("forest", 1);
-            // A completed level completes once: a second finish adds nothing.
-            for (int i = 0; i < 2; i++)
+            // A completed level completes once: a second finish adds nothing; gold (200) reached
+            // after the result adds only the new 50.
+            foreach (KeyCode key in new[] { KeyCode.KeypadEnter, KeyCode.KeypadEnter, KeyCode.Alpha5 })
             {
-                Host.Press(KeyCode.KeypadEnter);
+                Host.Press(key);
                 Host.Frames(2);
             }
             CProfileManager.loadProfile("tester");
             Assert.Equal(11, CProfileManager.getProperty("ach_heand"));
+            Assert.Equal(200, CProfileManager.getProperty("ach_TNT"));
         }
 
         [Fact]

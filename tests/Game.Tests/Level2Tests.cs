@@ -135,6 +135,9 @@ namespace Game.Tests
             Click("Rock");
             RunUntil(() => Text("UI/HUD/inventory/workers/resourse_text_6") == "4/4", 30);
             Assert.Equal("4/4", Text("UI/HUD/inventory/workers/resourse_text_6"));
+            CWorker joined = Of<CWorker>("StuckWorker");
+            RunUntil(() => joined.IsInHome() && joined.isArrived, 30);
+            Assert.True(joined.IsInHome() && joined.isArrived);
             int gold = Stock("gold_res");
             Click("Chest");
             Assert.True(chest.IsWorkTarget);
@@ -182,6 +185,7 @@ namespace Game.Tests
             Give("wood_res", 10);
             Give("stone_res", 5);
             Transform train = Host.Find("Railroad/Train").transform;
+            Assert.Equal(22, Of<Railroad>("Railroad").GetPathEndIndex());
             Assert.Equal("rail_1", Of<SpriteRenderer>("Railroad/PartsHolder/part6/image/Rail").sprite.name);
             Click("Station");
             Host.RunSeconds(10);
@@ -232,9 +236,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OlderObjects_BarricadeClearedStopsTakingClicks_PileIsTakenByPointing()
+        public void OlderObjects_RefusedClickBringsBackNoBubble_BarricadeClearedStopsTakingClicks_PileIsTakenByPointing()
         {
             Start("Level_2");
+            Hover("Fog");
+            Host.RunSeconds(0.5f);
+            Hover("Barricade");
+            Click("Barricade");
+            Host.Frame();
+            // The Fog's bubble, hidden by leaving it, stays hidden (z -100).
+            Assert.Equal(-100, Host.Find("UI/bubble").transform.position.z);
             Give("wood_res", 5);
             Click("Barricade");
             RunUntil(() => !Of<Collider2D>("Barricade").enabled, 5);

@@ -156,7 +156,8 @@ namespace Game.Tests
             Assert.True(Go(Players + "/CreatePanel").activeSelf);
             Esc();
             Assert.True(Go(Players + "/CreatePanel").activeSelf);
-            Assert.Equal("%#$!", CProfileManager.GetString("last_player_name"));
+            Restart();
+            Assert.True(Go(Players + "/CreatePanel").activeSelf);
         }
 
         [Fact]
@@ -236,18 +237,19 @@ namespace Game.Tests
             MenuWithPlayer("Ann");
             Assert.Equal("game_cursor", Cursor.texture.name);
             Click(Menu + "/Buttons/Settings");
-            Click(Settings + "/Hints");
-            Assert.True(Go("Canvas/Hint").activeSelf);
+            // A first run: full volumes and hints on.
+            Assert.Equal(1f, Get<Slider>(Settings + "/MusicSlider").value);
+            Assert.True(Get<Toggle>(Settings + "/Hints").isOn);
             Click(Settings + "/Hints");
             Assert.False(Go("Canvas/Hint").activeSelf);
-            // The example sound plays when idle: once its clip has ended it plays again.
-            Get<Slider>(Settings + "/SoundSlider").value = 0.4f;
+            // The example sound is not started again while it plays (opening the panel played it).
             Host.RunSeconds(1.5f);
+            Get<Slider>(Settings + "/SoundSlider").value = 0.4f;
             Get<Slider>(Settings + "/SoundSlider").value = 0.5f;
             Get<Slider>(Settings + "/MusicSlider").value = 0.8f;
             AudioSource example = Get<AudioSource>(Settings);
             Assert.True(example.isPlaying);
-            Assert.Equal(0.5f, example.volume);
+            Assert.Equal(0.4f, example.volume);
             Click(Settings + "/SystemCursor");
             Assert.Null(Cursor.texture);
             GameController.setCursor(CURSOR_TYPE.HIT_CURSOR);
@@ -260,6 +262,7 @@ namespace Game.Tests
             Restart();
             Assert.Equal(50, CProfileManager.getCommonProperty("sound_volume"));
             Assert.Equal(80, CProfileManager.getCommonProperty("music_volume"));
+            Assert.False(Go("Canvas/Hint").activeSelf);
             Assert.Null(Cursor.texture);
             Click(Menu + "/Buttons/Settings");
             Assert.True(Get<Toggle>(Settings + "/SystemCursor").isOn);
@@ -279,7 +282,6 @@ namespace Game.Tests
         public void J6_J9_CartoonsAdvanceByClickOrTimeChainAndThenTheStoredSceneOpens()
         {
             MenuWithPlayer("Ann");
-            CSoundManager.SetMusicVolume(0.8f);
             Click(Menu + "/Buttons/Standart");
             Host.RunSeconds(6);
             Assert.Equal("cartoon_1", Scene);
@@ -287,13 +289,13 @@ namespace Game.Tests
             AudioSource music = Get<AudioSource>("Music");
             Assert.True(music.isPlaying);
             Assert.Equal("cartoon_music", music.clip.name);
-            Assert.Equal(0.8f, music.volume);
+            Assert.Equal(1f, music.volume);
 
             Click("Canvas/Text");
             Assert.True(Go("Canvas/Cartoon1/Picture2").activeSelf);
             Host.RunSeconds(10);
             Assert.Equal("Let us build it!", Text("Canvas/Text"));
-            Assert.Equal(0.4f, music.volume, 3);
+            Assert.Equal(0.5f, music.volume, 3);
             Click("Canvas/Text");
             Assert.Equal("MapScene", Scene);
 

@@ -137,6 +137,8 @@ namespace Game.Tests
             TestGame.Start("MapScene");
             Transform bird = Host.Find("bird").transform;
             Vector3 from = bird.localPosition;
+            // It starts on the edge of its rectangle (-10..10, -5.6..5.6).
+            Assert.True(Mathf.Abs(from.x) <= 10 && Mathf.Abs(from.y) <= 5.6f && (Mathf.Abs(from.x) == 10 || Mathf.Abs(Mathf.Abs(from.y) - 5.6f) < 1e-4f), from.ToString());
             Host.RunSeconds(0.5f);
             Assert.InRange((bird.localPosition - from).magnitude, 0.4f, 0.6f);
 
