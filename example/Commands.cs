@@ -193,6 +193,12 @@ namespace Example
             return Mathf.Abs(value) < 1e6f ? (value + 0f).ToString("0.##", Inv) : value.ToString("0.#e0", Inv);
         }
 
+        /// <summary>Numbers as "(x, y, ...)".</summary>
+        static string Numbers(params float[] values)
+        {
+            return "(" + string.Join(", ", Array.ConvertAll(values, Number)) + ")";
+        }
+
         static string Describe(GameObject go)
         {
             var sb = new StringBuilder();
@@ -255,13 +261,13 @@ namespace Example
             Vector2 pos = rect ? rect.anchoredPosition : (Vector2)go.transform.localPosition;
             float depth = go.transform.localPosition.z;
             if (pos != Vector2.zero || depth != 0)
-                sb.Append(" at (").Append(Number(pos.x)).Append(", ").Append(Number(pos.y)).Append(depth != 0 ? ", " + Number(depth) : string.Empty).Append(')');
+                sb.Append(" at ").Append(depth != 0 ? Numbers(pos.x, pos.y, depth) : Numbers(pos.x, pos.y));
             Vector3 turn = go.transform.localRotation.eulerAngles;
             if (turn != Vector3.zero)
-                sb.Append(" turned (").Append(Number(turn.x)).Append(", ").Append(Number(turn.y)).Append(", ").Append(Number(turn.z)).Append(')');
+                sb.Append(" turned ").Append(Numbers(turn.x, turn.y, turn.z));
             Vector3 scale = go.transform.localScale;
             if (scale != Vector3.one)
-                sb.Append(" scale (").Append(Number(scale.x)).Append(", ").Append(Number(scale.y)).Append(", ").Append(Number(scale.z)).Append(')');
+                sb.Append(" scale ").Append(Numbers(scale.x, scale.y, scale.z));
             return sb.ToString();
         }
     }

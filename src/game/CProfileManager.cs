@@ -197,7 +197,7 @@ namespace game
 			get
 			{
 				if (common == null)
-					common = File.Exists(commonPath) ? readLines(File.ReadAllText(commonPath)) : readLines("sound_volume=100\nmusic_volume=100\nisShowHint=1");
+					common = File.Exists(commonPath) ? readLines(File.ReadAllText(commonPath)) : new Dictionary<string, string> { { "sound_volume", "100" }, { "music_volume", "100" }, { "isShowHint", "1" } };
 				return common;
 			}
 		}

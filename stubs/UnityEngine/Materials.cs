@@ -32,7 +32,7 @@ namespace UnityEngine
 
         internal void Clear() { floats.Clear(); colors.Clear(); textures.Clear(); offsets.Clear(); }
 
-        // The values a property block holds, as "name=value".
+        // The values held (by a property block or a material), as "name=value".
         internal string[] Describe()
         {
             List<string> list = new List<string>();
