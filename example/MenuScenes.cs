@@ -251,8 +251,8 @@ namespace Example
         }
 
         /// <summary>
-        /// A station of the world railroad per level ("level_N" next to rail part N-1; it holds rail
-        /// part N), the first child standing for an empty slot, and the base resources the rail
+        /// A station of the world railroad per level ("level_N" at the start of rail part N-1, which it
+        /// holds), the first child standing for an empty slot, and the base resources the rail
         /// parts show.
         /// </summary>
         static void WorldRailroad()

@@ -74,8 +74,10 @@ public class CAwardLevelsHolder : MonoBehaviour
         if (textDictionary.ContainsKey(key))
             return getLevelsByShortName(key)[0];
 
-        // With no '_' the index is -1, so the first character is read and the whole key removed.
+        // An unknown key with no '_' has no letter to read.
         int ind = key.LastIndexOf('_');
+        if (ind < 0)
+            return -1;
         char s = key[ind + 1];
         key = key.Remove(ind, key.Length - ind);
 

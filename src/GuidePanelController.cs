@@ -29,6 +29,9 @@ public class GuidePanelController : MonoBehaviour
 	void Start ()
 	{
 		audioSource = gameObject.AddComponent<AudioSource>();
+		// The second set (levels above 1000) mirrors the first and counts while it is played.
+		if (GameController.Current_level_number > 1000)
+			ColectionLevelCount = StandartLevelCount;
 		AllCount = StandartLevelCount + ColectionLevelCount;
 
 		CurentLevel = transform.Find( "CurentLevel" ).GetComponent<Text>();

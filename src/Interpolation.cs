@@ -78,7 +78,7 @@ public class Interpolation
         else
         {
             float newLength = (dots[1] - dots[0]).magnitude;
-            float normal = oldLength + newLength;
+            float normal = (oldLength + newLength) * 2;
             Vector3 need = dots[1] - dots[dots.Length - 2];
             AllDots[AllDots.Length - 2] = dots[0] - (oldLength / normal) * need;
             AllDots[1] = dots[0] + (newLength / normal) * need;

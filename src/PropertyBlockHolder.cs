@@ -72,16 +72,15 @@ public class PropertyBlockHolder : MonoBehaviour
 
     private void UpdateRenderers(Transform node)
     {
-        Renderers.Add(node.GetComponent<Renderer>());
-
-        // A nested holder owns its own subtree, so the walk stops there and the parent reaches it
-        // only through ChildHolders.
+        // A nested holder owns its own subtree, its own renderer included, so the walk stops there
+        // and the parent reaches it only through ChildHolders.
         PropertyBlockHolder childHolder = node == transform ? null : node.GetComponent<PropertyBlockHolder>();
 
         if (childHolder)
             ChildHolders.Add(childHolder);
         else
         {
+            Renderers.Add(node.GetComponent<Renderer>());
             for (int i = node.childCount - 1; i >= 0; i--)
                 UpdateRenderers(node.GetChild(i));
         }

@@ -96,7 +96,7 @@ namespace BangGame
                 float pauseBetweenSpawn = 0;
                 // Spawning stops when the free spots run out, and the remaining digits are
                 // dropped.
-                while (flowerPattern > 0 && FreeIndex.Count > 0)
+                while (flowerPattern % 10 > 0 && FreeIndex.Count > 0)
                 {
                     Target T = Instantiate(TargetPrefab[(flowerPattern % 10) - 1]);
                     flowerPattern /= 10;

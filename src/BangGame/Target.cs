@@ -42,13 +42,27 @@ namespace BangGame
             yield return new WaitForSeconds(2 / Speed);
             collider.enabled = false;
             GetComponentInChildren<Animator>().SetTrigger("bang");
-            if(isBlockPlace)
+            if(isBlockPlace && controller)
                 controller.ChangeTime(-10);
             yield return Move(startPosition, Speed);
-            controller.FreePlace(PlaceIndex);
+            FreePlace();
             Destroy(this.gameObject);
         }
 
+
+        /// <summary>
+        /// Only a blocking target holds its spot, so only it frees the spot, on the game controller
+        /// or, without one, on the standalone TargetController.
+        /// </summary>
+        void FreePlace()
+        {
+            if (!isBlockPlace)
+                return;
+            if (controller)
+                controller.FreePlace(PlaceIndex);
+            else
+                FindObjectOfType<TargetController>().FreePlace(PlaceIndex);
+        }
 
         /// <summary>
         /// A click frees the spot at once and stops the hide sequence. The object is destroyed 2
@@ -57,7 +71,7 @@ namespace BangGame
         private void OnMouseUp()
         {
             Effect.Invoke();            
-            controller.FreePlace(PlaceIndex);
+            FreePlace();
             GetComponent<Collider2D>().enabled = false;
             StopAllCoroutines();
             Destroy(gameObject, 2f);

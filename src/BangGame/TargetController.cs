@@ -43,14 +43,15 @@ namespace BangGame
                     FreeIndex.Add(i);
                 }
 
-                // Decimal digits of the entry pick 1-based prefab indices, lowest digit first.
+                // Decimal digits of the entry pick 1-based prefab indices, lowest digit first; a zero
+                // digit ends the entry.
                 int flowerPattern = Pattern[patternIndex];
 
                 patternIndex++;
                 if (patternIndex >= Pattern.Count)
                     patternIndex = 0;
                 float pauseBetweenSpawn = 0;
-                while (flowerPattern > 0 && FreeIndex.Count > 0)
+                while (flowerPattern % 10 > 0 && FreeIndex.Count > 0)
                 {
                     Target T = Instantiate(TargetPrefab[(flowerPattern % 10) - 1]);
                     flowerPattern /= 10;

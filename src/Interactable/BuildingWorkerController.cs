@@ -137,14 +137,15 @@ namespace Interactable
             if (animator != null)
                 animator.SetFloat("Speed", 0);
 
-            // Cancelling releases both an arrival and a call. The worker released is the last one
-            // that arrived.
+            // Cancelling releases both an arrival and a call. The worker released is the one in
+            // the last filled requirement (requirements fill by worker type, not in order).
             CallWorkerCount--;
 
-            var requirement = requirements[ArrivedWorkersCount];
+            var index = requirements.FindLastIndex(w => w.Worker != null);
+            var requirement = requirements[index];
             requirement.Worker.StopWorking(this, false);
             requirement.Worker = null;
-            requirements[ArrivedWorkersCount] = requirement;
+            requirements[index] = requirement;
         }
 
 		public Animator animator { get; set; }

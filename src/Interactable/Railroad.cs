@@ -40,11 +40,9 @@ namespace Interactable
                     continue;                
 
                 // An object spans ConnectedRailPartConut parts centred on the nearest one. With a
-                // count of 3 at index 5 the range is 5..7. The loop starts one past
-                // connectedPartIndex, so for odd counts the range begins at the nearest part. An
-                // index past either end throws.
+                // count of 3 at index 5 the range is 4..6. An index past either end throws.
                 int connectedPartIndex = partIndex - o.ConnectedRailPartConut / 2;
-                for (int i = connectedPartIndex + 1, to = connectedPartIndex + o.ConnectedRailPartConut; i <= to; i++)
+                for (int i = connectedPartIndex, to = connectedPartIndex + o.ConnectedRailPartConut; i < to; i++)
                 {
                     if (objects[i] != GetComponentInChildren<RailObject>())
                         Debug.LogErrorFormat("Объект '{0}' и '{1}' привязываются к одному узлу железной дороги.", o, objects[i]);

@@ -164,7 +164,7 @@ namespace Interactable
                     animator.SetFloat(floatSpeed, 0);
                     yield break;
                 }
-                else if (currentIndex == stopIndex - 1)
+                else if (currentIndex == stopIndex - inc)
                 {
                     // Comparing against the exact assigned 0.1f makes the stop sound play once per
                     // approach.

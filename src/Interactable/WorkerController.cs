@@ -268,10 +268,12 @@ namespace Interactable
         {
             IsWorkTarget = false;
             var workers = self.CurrentState.RequiredWorkers;
-            // Slots are assumed to be filled from index zero up to the arrived count.
-            for (int i = 0; i < ArrivedWorkersCount; i++)
+            // Slots fill by worker type, not in order, so every slot is checked.
+            for (int i = 0; i < workers.Count; i++)
             {
                 var wr = workers[i];
+                if (wr.Worker == null)
+                    continue;
                 wr.Worker.StopWorking(this);
                 wr.Worker = null;
                 workers[i] = wr;

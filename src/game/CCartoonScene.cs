@@ -100,6 +100,7 @@ namespace game
 
         public void nextScene()
         {
+            current_string += 1;
             // Captions beyond the isSoftMusic list default to soft music.
             bool isSoft = true;
 
@@ -109,7 +110,6 @@ namespace game
 
             }
             CSoundManager.SetCartuneSoftPlay(isSoft);
-            current_string += 1;
             if (current_string >= strings.Count)
             {
                 showNextScene();

@@ -151,7 +151,7 @@ namespace game
 
             // текст того, кто говорит, выводим на нужную панель
             Text text = isLeftActiv ? TextRight : TextLeft;
-            text.text = current_text;
+            text.text = TextCuter(current_text);
             // Phrase n uses portrait n-1 only while portraits last; later phrases keep the last
             // one.
             if (current_string <= persSprites.Length)

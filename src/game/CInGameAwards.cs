@@ -71,13 +71,17 @@ namespace game
             level_awards.Add("ach_gold", 0); 
             level_awards.Add("ach_wood", 0); 
 			 
-            // Subscribed on every enable and never removed here, so re-enabling adds another
-            // handler.
+            // Subscribed on every enable and removed on disable, so one handler is live.
             SceneManager.sceneLoaded += OnLevelFinishedLoading;
 
 			if (GameController.isSteamVersion) {
 				steamManager = GameController.GetSteamManager();
 			}						
+		}
+
+		void OnDisable()
+		{
+			SceneManager.sceneLoaded -= OnLevelFinishedLoading;
 		}
 
 		/// <summary>
@@ -211,9 +215,8 @@ namespace game
 			var minVector = new Vector2(0, panel.anchoredPosition.y);
 			var maxVector = minVector + new Vector2(0, panel.sizeDelta.y);
 
-			// The step is the fixed unscaled delta per rendered frame, so the slide length depends
-			// on frame rate and ignores the game's time scale.
-			for(var t = 0f; t < timePart; t+= Time.fixedUnscaledDeltaTime)
+			// The step is each frame's unscaled delta, so the slide ignores the game's time scale.
+			for(var t = 0f; t < timePart; t+= Time.unscaledDeltaTime)
 			{
 				panel.anchoredPosition = Vector2.Lerp(minVector, maxVector, t / timePart);
 				yield return null;
@@ -223,7 +226,7 @@ namespace game
 			yield return new WaitForSecondsRealtime(timePart);
 
 			// Starts one step in because the panel already sits at maxVector.
-			for(var t = Time.fixedUnscaledDeltaTime; t < timePart; t+= Time.fixedUnscaledDeltaTime)
+			for(var t = Time.unscaledDeltaTime; t < timePart; t+= Time.unscaledDeltaTime)
 			{
 				panel.anchoredPosition = Vector2.Lerp(maxVector, minVector, t / timePart);
 				yield return null;

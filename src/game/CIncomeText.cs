@@ -27,8 +27,8 @@ namespace game
                     LastTime += 0.5f;
                     yield return new WaitForSeconds(waitTime);
                 }
-
-                LastTime = Time.time+0.5f;
+                else
+                    LastTime = Time.time+0.5f;
             }
 
             Transform t = this.gameObject.transform;

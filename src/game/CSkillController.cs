@@ -101,8 +101,8 @@ namespace game
                 RectTransform rtb1 = skillButtons[1].GetComponent<RectTransform>();
                 RectTransform rtb2 = skillButtons[2].GetComponent<RectTransform>();
                 float w = rtb0.sizeDelta.x;
-                float d01 = rtb0.anchoredPosition.x - rtb1.anchoredPosition.x;
-                float d12 = rtb1.anchoredPosition.x - rtb2.anchoredPosition.x;
+                float d01 = rtb1.anchoredPosition.x - rtb0.anchoredPosition.x;
+                float d12 = rtb2.anchoredPosition.x - rtb1.anchoredPosition.x;
                 if ( d01  > w*1.5)
                     ResolvTwoButtonColision(rtb1, rtb2, 0);
                 else

@@ -11,7 +11,7 @@ namespace game
 		CInventoryUIObject[]	inventoryUI_list;
 		public GameObject	inventory_panel;
 
-		void OnEnable()
+		void Awake()
 		{
 			Instance = this;
 
@@ -107,7 +107,7 @@ namespace game
 			count += add;
 			count_text.text = count.ToString();
 			base_image.SetActive( true );
-			flash.Stop();
+			flash.Play();
 		}
 		public Sprite getIconSprite()
 		{

@@ -232,9 +232,8 @@ namespace game
                 if (bag.ContainsKey(building.GetRefiningResours()) == false)
                     continue;
 
-                // An unreachable point has weight -1, so a building cut off by danger would beat
-                // any reachable one.
-                if (minWeight <= building.PlacePos.weight)
+                // An unreachable point has weight -1, so a building cut off by danger is skipped.
+                if (building.PlacePos.weight < 0 || minWeight <= building.PlacePos.weight)
                     continue;
 
                 result = building;
@@ -244,17 +243,16 @@ namespace game
             return result;
         }
         /// <summary>
-        /// With two or more candidates it marks reachability from the target and picks the worker
-        /// whose last road point has the smallest weight.
+        /// It marks reachability from the target and picks the worker whose last road point has
+        /// the smallest weight.
         /// </summary>
         CWorker GetFreeHero(E_PEOPLE_TYPE type, Point targetIndex)
         {
             List<CWorker> free = workers.FindAll(worker => CommonIncludes.IsPeopleTypesEqual(type, worker.hero_type));
             free = free.FindAll(worker => worker.IsFreeState() && (!worker.IsInHome() || nextWorkerCanLeaveHomeAt < Time.time));
-            // With zero or one candidate no graph search is done; the single worker is returned
-            // even if cut off by danger.
-            if (free.Count < 2)
-                return free.ElementAtOrDefault(0);
+            // With no candidate no graph search is done.
+            if (free.Count < 1)
+                return null;
 
             CWaypoints.Instance.MarkAllReachablePointFrom(targetIndex);
 

@@ -336,7 +336,7 @@ namespace game
         /// </summary>
         public void StopWorking(Interactable.WorkerController obj, bool isFirst = true)
         {
-            if (!gameObject.activeSelf && obj != target)
+            if (!gameObject.activeSelf || obj != target)
             {   
                 return;
             }

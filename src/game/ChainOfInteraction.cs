@@ -86,6 +86,8 @@ namespace game
                         yield return new WaitForSeconds(Times[i]);
                     Interactions[i].Invoke();
                 }
+                // A pass with no delay still waits a frame, so a loop never holds the frame.
+                yield return null;
             }
             while (IsLoop);
         }

@@ -178,14 +178,13 @@ namespace game
             Vector3 e1 = t2 - t1;
             Vector3 e2 = t3 - t1;
             Vector3 tp = p - t1;
-            // Solves p = t1 + s*e1 + t*e2; points on edges count as inside. Divides by e1.x, which
-            // fails for edges with zero x extent.
+            // Solves p = t1 + s*e1 + t*e2; points on edges count as inside.
             float t = (tp.x * e1.y - e1.x * tp.y) / (e2.x * e1.y - e1.x * e2.y);
             if (!(t >= 0.0f && t <= 1.0f))
             {
                 return false;
             }   
-            float s = (tp.x - t * e2.x) / e1.x;
+            float s = (tp.x * e2.y - e2.x * tp.y) / (e1.x * e2.y - e2.x * e1.y);
             if (!(s >= 0.0f && t + s <= 1.0f))
             {
                 return false;

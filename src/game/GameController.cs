@@ -19,7 +19,7 @@ namespace game
 
         private SteamManager _steamManager;
 
-        private static Mutex _mutex = new Mutex();
+        private static Mutex _mutex;
 
         [EnumFlags]
         [SerializeField]
@@ -158,6 +158,7 @@ namespace game
 
                 if (!mutexCreated)
                 {
+                    _mutex = null;
                     Debug.LogError("GameController::InitMutex - failed to init mutex.");
                     Application.Quit();
                 }
@@ -169,14 +170,15 @@ namespace game
         }
 
         /// <summary>
-        /// When InitMutex never ran, _mutex is the unnamed mutex from the field initializer, which
-        /// this thread does not own.
+        /// Only the singleton releases the mutex, once, and only when InitMutex made it (this
+        /// thread owns it then).
         /// </summary>
         void OnDisable()
         {
-            if (_mutex == null)
+            if (_mutex == null || Instance != this)
                 return;
             _mutex.ReleaseMutex();
+            _mutex = null;
         }
 
         /// <summary>

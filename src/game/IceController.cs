@@ -115,7 +115,8 @@ namespace game
                 Vector3 startPos = transform.localPosition;
 
                 SetOrientation(startPos, randomPoint);
-                animator.SetFloat("speed", speed);
+                if (animator != null)
+                    animator.SetFloat("speed", speed);
 
                 // time = speed / distance, so t reaches 1 after distance / speed seconds. Example:
                 // 2 units at 1/3 per second takes 6 seconds.
@@ -126,7 +127,8 @@ namespace game
                     yield return null;
                 }
                 transform.localPosition = randomPoint;
-                animator.SetFloat("speed", 0f);
+                if (animator != null)
+                    animator.SetFloat("speed", 0f);
                 
                 yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 3f));
             }

@@ -64,7 +64,6 @@ namespace game
                 scale.x *= -1;
                 ButtonsParent.transform.localScale = scale;
             }
-            Buttons.AddRange(ButtonsParent.GetComponentsInChildren<Button>());
         }
 
         private void Initialize()
@@ -80,6 +79,9 @@ namespace game
             images = incomeTransform.GetComponentsInChildren<Image>(true);
 
             _collider = GetComponent<Collider2D>();
+
+            // Taken before any OnEnable generates buttons, so none is listed twice.
+            Buttons.AddRange(ButtonsParent.GetComponentsInChildren<Button>());
         }
 
         private void OnEnable()
@@ -144,10 +146,15 @@ namespace game
 
                 // Copy of the loop variable so each listener keeps its own index.
                 int index = i;
+                // A button generated on an earlier enable is wired again from scratch.
+                btn.onClick.RemoveAllListeners();
                 btn.onClick.AddListener(() => {
                     ButtonClick(index);
                 });
-                EventTrigger enterEvent = btn.gameObject.AddComponent<EventTrigger>();
+                EventTrigger enterEvent = btn.GetComponent<EventTrigger>();
+                if (enterEvent == null)
+                    enterEvent = btn.gameObject.AddComponent<EventTrigger>();
+                enterEvent.triggers.Clear();
                 EventTrigger.Entry entry = new EventTrigger.Entry
                 {
                     eventID = EventTriggerType.PointerEnter

@@ -37,12 +37,13 @@ namespace game
             leftDirection.z = leftChild.position.z;
             leftDirection.y += 0.8f;
             Vector3 rightDirection = transform.parent.Find("Button|").position;
-            rightDirection.z = leftChild.position.z;
+            rightDirection.z = rightChild.position.z;
             rightDirection.y += 0.8f;
             int rotation = Shader.PropertyToID("_R");
             int color = Shader.PropertyToID("_TintColor");
             Material mat = GetComponent<SpriteRenderer>().material;
-            float startR = transform.rotation.z;
+            float startR = transform.rotation.eulerAngles.z;
+            startR = startR > 180 ? startR - 360 : startR;
 
             while (true)
             {

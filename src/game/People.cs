@@ -318,6 +318,9 @@ namespace game
         public void MoveTo(Point to, Vector2 offset, Vector3 targetPosition)
         {
             MoveTo(to);
+            // With no road there is nothing to walk, and the offset stays zero.
+            if (road.Count == 0)
+                return;
 
             // Direction from the road's last kept point to the requested target. It is zero if the
             // road ends at the target, and then the offset becomes zero.
@@ -433,7 +436,7 @@ namespace game
                 targetRoadIndex >= 0 && targetRoadIndex < peopleTarget.road.Count)
             {
                 Point newTarget =
-                    (road[currentRoadIndex] == peopleTarget.road[targetRoadIndex] && targetRoadIndex != 0)
+                    (nextRoadPoint == peopleTarget.road[targetRoadIndex] && targetRoadIndex != 0)
                         ? peopleTarget.road[targetRoadIndex - 1]
                         : peopleTarget.road[targetRoadIndex];
 
@@ -496,8 +499,9 @@ namespace game
             if (isMoving)
             {
                 // Stepping back one index makes NextTargetRoad resume the same waypoint instead of
-                // skipping it.
-                currentRoadIndex--;
+                // skipping it; random wandering heads for its single road point.
+                if (!isRandomMove)
+                    currentRoadIndex--;
                 Vector3 next = NextTargetRoad();
                 NextDirection(next);
             }
@@ -540,7 +544,12 @@ namespace game
                 if (road[i].IsDangerous)
                 {
                     InteractableObject obj = CLevelController.Instance.GetObjectByPlacePos(road[i]);
-
+                    // Reported once per object while it blocks the road.
+                    if (obj != currentProblemObject)
+                    {
+                        currentProblemObject = obj;
+                        ProblemOnRoad(obj);
+                    }
                     return;
                 }
                     

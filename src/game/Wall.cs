@@ -150,8 +150,7 @@ namespace game
         }
 
         /// <summary>
-        /// Barycentric-style test; it divides by v0.x, so a vertical first edge gives an infinite
-        /// or NaN v.
+        /// Barycentric test: p = t1 + u*v1 + v*v0.
         /// </summary>
         private bool IsPointInTriangle(Vector3 p, Vector3 t1, Vector3 t2, Vector3 t3)
         {
@@ -162,7 +161,7 @@ namespace game
             float u = (v2.x * v0.y - v0.x * v2.y) / (v1.x * v0.y - v0.x * v1.y);
             if (u >= 0 && u <= 1)
             {
-                float v = (v2.x - u * v1.x) / v0.x;
+                float v = (v2.x * v1.y - v1.x * v2.y) / (v0.x * v1.y - v1.x * v0.y);
                 if (v >= 0 && u + v <= 1)
                 {
                     return true;

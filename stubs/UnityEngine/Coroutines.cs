@@ -26,6 +26,7 @@ namespace UnityEngine
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
         internal bool m_Done;
+        bool m_Nested;
         object m_Wait;
         int m_Frame, m_Ran;
         double m_Until;
@@ -39,6 +40,13 @@ namespace UnityEngine
             s_All.Add(c);
             c.Step();
             return c;
+        }
+
+        // Ends this coroutine and the routine it runs nested (a yielded IEnumerator, not a yielded Coroutine).
+        internal void Stop()
+        {
+            m_Done = true;
+            if (m_Wait is Coroutine c && c.m_Nested) c.Stop();
         }
 
         internal static void StopAll(MonoBehaviour owner)
@@ -59,7 +67,7 @@ namespace UnityEngine
             m_Timed = false;
             if (y is WaitForSeconds w) { m_Timed = true; m_Realtime = false; m_Until = Time.s_Time + w.m_Seconds; }
             else if (y is WaitForSecondsRealtime r) { m_Timed = true; m_Realtime = true; m_Until = Time.s_UnscaledTime + r.m_Seconds; }
-            else if (y is IEnumerator e) m_Wait = Start(m_Owner, e);
+            else if (y is IEnumerator e) { Coroutine nested = Start(m_Owner, e); nested.m_Nested = true; m_Wait = nested; }
             else if (y is Coroutine || y is AsyncOperation) m_Wait = y;
         }
 

@@ -32,7 +32,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && routine.m_Owner == this) routine.m_Done = true;
+            if (routine != null && routine.m_Owner == this) routine.Stop();
         }
 
         public void StopAllCoroutines() { Coroutine.StopAll(this); }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float deltaTime => s_DeltaTime;
         public static float unscaledTime => (float)s_UnscaledTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        public static float fixedUnscaledDeltaTime => s_UnscaledDeltaTime;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0f ? 0f : value; }
 
         internal static void Advance(float dt)

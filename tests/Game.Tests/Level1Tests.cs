@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using game;
 using Interactable;
@@ -73,9 +74,13 @@ namespace Game.Tests
             Assert.False(Host.Find("UI/StartPanel").activeSelf);
             Assert.Equal("Here we are. The camp is empty, but the land is good.", Text("UI/DialogPanel/left_panel/paper/text"));
             Assert.Equal(0, Time.timeScale);
+            // A phrase over 150 characters shows up to its last sentence mark, then the rest.
             Click("UI/DialogPanel/next_button");
+            Assert.Equal("Berries first, chief. Nobody chops wood on an empty stomach, and nobody carries it to the sawmill either.", Text("UI/DialogPanel/right_panel/paper/text"));
             Click("UI/DialogPanel/next_button");
-            Assert.True(Host.Find("UI/DialogPanel").activeSelf);
+            Assert.Equal(" The bush by the road is full, so send a worker there before anything else.", Text("UI/DialogPanel/right_panel/paper/text"));
+            Click("UI/DialogPanel/next_button");
+            Assert.Equal("Then take the wood to the sawmill and build us a house.", Text("UI/DialogPanel/left_panel/paper/text"));
             Click("UI/DialogPanel/next_button");
             Assert.False(Host.Find("UI/DialogPanel").activeSelf);
             Assert.Equal(1, Time.timeScale);
@@ -146,6 +151,16 @@ namespace Game.Tests
             float width = Host.Find("forest/icon/timebar").GetComponent<SpriteRenderer>().size.x;
             Assert.InRange(width, 0.2f, 0.8f);
             Assert.Equal("forest_icon_work", Host.Find("forest/icon").GetComponent<SpriteRenderer>().sprite.name);
+
+            // A stage needing a worker and time: the later time slot fills at the click, and a
+            // right click frees it too.
+            State build = Host.Find("house").GetComponent<StateController>().States[0];
+            build.RequiredWorkers = new List<Interactable.RequiredWorker> { Example.LevelCommon.Need(E_PEOPLE_TYPE.E_WORKER), Example.LevelCommon.Need(E_PEOPLE_TYPE.E_TIME) };
+            CLevelController.Instance.AddResource(new ResourceList(new[] { 10, 10 }));
+            Click("house");
+            Assert.NotNull(build.RequiredWorkers[1].Worker);
+            Click("house", 1);
+            Assert.All(build.RequiredWorkers, w => Assert.Null(w.Worker));
         }
 
         [Fact]
@@ -162,6 +177,12 @@ namespace Game.Tests
             Assert.True(Stock("food_res") == 15 || Stock("food_res") == 10);
             RunUntil(() => Stock("food_res") == 20, 10);
             Assert.Empty(Object.FindObjectsOfType<GetIncomController>());
+
+            // The HUD keeps its slots when it is disabled and enabled again.
+            CUIinventory inventory = Host.Find("UI/HUD").GetComponent<CUIinventory>();
+            inventory.enabled = false;
+            inventory.enabled = true;
+            Assert.Equal(20, Stock("food_res"));
         }
 
         [Fact]

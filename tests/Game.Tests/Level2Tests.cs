@@ -14,13 +14,19 @@ namespace Game.Tests
     [Collection("engine")]
     public class Level2Tests
     {
-        /// <summary>Loads the level, closes the start panel and reads the dialogue to its end.</summary>
+        /// <summary>
+        /// Loads the level, closes the start panel, reads the dialogue to its end and breaks the ice
+        /// that falls at once on a random freezable building, so each test starts alike.
+        /// </summary>
         static void Start(string scene)
         {
             TestGame.Start(scene);
             Host.Click(Host.Find("UI/StartPanel/close_button"));
             while (Host.Find("UI/DialogPanel").activeSelf)
                 Host.Click(Host.Find("UI/DialogPanel/next_button"));
+            GameObject ice = Host.Find("Ice(Clone)");
+            if (ice)
+                Host.Click(ice);
         }
 
         /// <summary>A click with the pointer over the object, as the player makes it.</summary>
@@ -169,6 +175,7 @@ namespace Game.Tests
         public void Ice_FallsOnAFreezableObject_AndBreaksOnAClick()
         {
             Start("Level_2");
+            Host.RunSeconds(20);
             GameObject ice = Host.Find("Ice(Clone)");
             GameObject frozen = System.Array.Find(GameObject.FindGameObjectsWithTag("can_freeze"), o => (Vector2)o.transform.position == (Vector2)ice.transform.position);
             // The ice lies nearer the camera, so a click on the frozen object breaks the ice and leaves the object.
@@ -176,6 +183,42 @@ namespace Game.Tests
             Assert.False(ice);
             Assert.False(frozen.GetComponent<InteractableObject>().IsWorkTarget);
             Assert.NotNull(Host.Find("ice_particles(Clone)"));
+        }
+
+        /// <summary>A wall and a darkness cut their sprite to a concave outline with an upright edge: the triangles cover it once.</summary>
+        [Fact]
+        public void WallAndDarkness_TriangulateAConcaveOutlineWithAnUprightEdge()
+        {
+            TestGame.Start("Level_2");
+            Vector2[] notch = { new Vector2(1, 1), new Vector2(-0.5f, 0), new Vector2(-1, -1), new Vector2(0.5f, -0.5f), new Vector2(1, -1) };
+            Sprite art = Of<SpriteRenderer>("Wall").sprite;
+            GameObject go = new GameObject("notch_wall");
+            Wall wall = go.AddComponent<Wall>();
+            wall.spriteRenderer = go.AddComponent<SpriteRenderer>();
+            wall.spriteRenderer.sprite = art;
+            wall.polygonCollider = go.AddComponent<PolygonCollider2D>();
+            wall.polygonCollider.points = notch;
+            go = new GameObject("notch_darkness");
+            Darknes darkness = go.AddComponent<Darknes>();
+            darkness.spriteRenderer = go.AddComponent<SpriteRenderer>();
+            darkness.spriteRenderer.sprite = art;
+            darkness.polygonCollider = go.AddComponent<PolygonCollider2D>();
+            darkness.polygonCollider.points = notch;
+            Host.Frame();
+            foreach (Sprite cut in new[] { wall.spriteRenderer.sprite, darkness.spriteRenderer.sprite })
+            {
+                Vector2[] v = cut.vertices;
+                ushort[] t = cut.triangles;
+                float outline = 0, triangles = 0;
+                for (int i = 0; i < v.Length; i++)
+                    outline += v[i].x * v[(i + 1) % v.Length].y - v[i].y * v[(i + 1) % v.Length].x;
+                for (int i = 0; i < t.Length; i += 3)
+                {
+                    Vector2 a = v[t[i + 1]] - v[t[i]], b = v[t[i + 2]] - v[t[i]];
+                    triangles += Mathf.Abs(a.x * b.y - a.y * b.x);
+                }
+                Assert.Equal(Mathf.Abs(outline), triangles, 3);
+            }
         }
 
         [Fact]
@@ -186,14 +229,14 @@ namespace Game.Tests
             Give("stone_res", 5);
             Transform train = Host.Find("Railroad/Train").transform;
             Assert.Equal(22, Of<Railroad>("Railroad").GetPathEndIndex());
-            Assert.Equal("rail_1", Of<SpriteRenderer>("Railroad/PartsHolder/part6/image/Rail").sprite.name);
+            Assert.Equal("rail_1", Of<SpriteRenderer>("Railroad/PartsHolder/part5/image/Rail").sprite.name);
             Click("Station");
             Host.RunSeconds(10);
             Assert.Equal(-8f, train.position.x);
 
             Click("Rubble");
             RunUntil(() => Host.Find("UI/LevelResult").activeSelf, 120);
-            Assert.Equal("rail_0", Of<SpriteRenderer>("Railroad/PartsHolder/part6/image/Rail").sprite.name);
+            Assert.Equal("rail_0", Of<SpriteRenderer>("Railroad/PartsHolder/part5/image/Rail").sprite.name);
             Host.RunSeconds(15);
             Assert.Equal(20, Stock("gold_res"));
             Assert.True(train.position.x > 12);

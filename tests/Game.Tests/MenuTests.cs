@@ -92,6 +92,14 @@ namespace Game.Tests
             Host.RunSeconds(6);
             Assert.Equal("MainMenuScene", Scene);
             Assert.Equal(16, Get<Image>(Menu + "/Logo").sprite.rect.width);
+
+            // Back at the first scene, the GameController copy leaves the persistent one's mutex alone.
+            var log = new System.Collections.Generic.List<string>();
+            Host.LogSink = log.Add;
+            Host.LoadScene("LoadMenuScene");
+            Host.Frame();
+            Host.LogSink = System.Console.WriteLine;
+            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
         }
 
         [Fact]
@@ -293,9 +301,10 @@ namespace Game.Tests
 
             Click("Canvas/Text");
             Assert.True(Go("Canvas/Cartoon1/Picture2").activeSelf);
+            Assert.Equal(0.5f, music.volume, 3);
             Host.RunSeconds(10);
             Assert.Equal("Let us build it!", Text("Canvas/Text"));
-            Assert.Equal(0.5f, music.volume, 3);
+            Assert.Equal(1f, music.volume);
             Click("Canvas/Text");
             Assert.Equal("MapScene", Scene);
 
@@ -354,14 +363,16 @@ namespace Game.Tests
             Assert.Equal(E_RAIL_OBJECT_STATE.FREE, Get<MapRailObject>("WorldRailroad/level_1").State);
             Assert.Equal(E_RAIL_OBJECT_STATE.STATION_SHORT, Get<MapRailObject>("WorldRailroad/level_2").State);
             Assert.Equal(E_RAIL_OBJECT_STATE.BLOCK, Get<MapRailObject>("WorldRailroad/level_3").State);
-            Assert.True(Go("WorldRailroad/PartsHolder/RailPart_2").activeSelf);
-            Assert.False(Go("WorldRailroad/PartsHolder/RailPart_3").activeSelf);
+            Assert.True(Go("WorldRailroad/PartsHolder/RailPart_1").activeSelf);
+            Assert.False(Go("WorldRailroad/PartsHolder/RailPart_2").activeSelf);
 
             Click("Canvas_UI/AwardsButton");
             string wood = "Canvas_UI/Awards_panel/Scroll View/Viewport/AwardsControl/ach_wood";
             Assert.Equal("medal_bronze", Get<Image>(wood).sprite.name);
             Assert.Equal("Woodcutter 150/500", Text(wood + "/Text"));
             Assert.Contains(CInGameAwards.Achievments, a => a.Key == "ach_wood_b" && a.isComplete);
+            Assert.Equal(500, CAwardLevelsHolder.Instance.getLevelByName("ach_wood_s"));
+            Assert.Equal(-1, CAwardLevelsHolder.Instance.getLevelByName("unknown"));
 
             Host.Pointed = Go("Canvas_UI/Awards_panel/Down");
             Host.Frames(30);
@@ -417,6 +428,13 @@ namespace Game.Tests
             Assert.False(Go("UI/HintsPanel/Loup2").activeSelf);
             Click("UI/HintsPanel/Close");
             Assert.Equal(1, Time.timeScale);
+
+            // A level of the second set (numbers above 1000) has its page too.
+            GameController.Current_level_number = 1001;
+            Host.LoadScene("Level_2");
+            Host.Frame();
+            Click("UI/GuideButton");
+            Assert.Equal("Level B1", Text("UI/GuidePanel/CurentLevel"));
         }
     }
 }

@@ -106,19 +106,52 @@ namespace Game.Tests
             Assert.Equal(3, Saved("level1_medal"));
         }
 
-        /// <summary>An entry's digits spawn lowest first; spawning stops when the free spots run out.</summary>
+        /// <summary>An entry's digits spawn lowest first, a zero digit ends it; spawning stops when the free spots run out.</summary>
         [Fact]
         public void Bang_PatternDigitsSpawnLowestFirstUntilSpotsRunOut()
         {
             Open("BangGame", DIFFICULTY_NAMES.NORMAL);
-            Host.Find("BangGame").GetComponent<BangGameController>().Pattern = new List<int> { 21, 1111111 };
+            Host.Find("BangGame").GetComponent<BangGameController>().Pattern = new List<int> { 2021, 1111111 };
+            var log = new List<string>();
+            Host.LogSink = log.Add;
             Host.Click(Host.Find("Play"));
+            Host.LogSink = System.Console.WriteLine;
+            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+            Assert.Equal(2, Targets.childCount);
             Assert.StartsWith("duck", Targets.GetChild(0).name);
             Assert.StartsWith("hen", Targets.GetChild(1).name);
 
             // The first duck holds its spot, the hen does not: 5 of the 6 spots take the next 7 ducks.
             Host.RunSeconds(2.1f);
             Assert.Equal(7, Targets.childCount);
+        }
+
+        /// <summary>The standalone TargetController, with no game controller: a zero digit ends an entry, and a duck that hides frees its spot for later waves.</summary>
+        [Fact]
+        public void Bang_StandaloneTargetControllerFreesTheSpotOfAHiddenDuck()
+        {
+            Open("BangGame", DIFFICULTY_NAMES.NORMAL);
+            List<Target> prefabs = Host.Find("BangGame").GetComponent<BangGameController>().TargetPrefab;
+            Object.Destroy(Host.Find("BangGame"));
+            Host.Frame();
+            Time.timeScale = 1;
+            GameObject gallery = new GameObject("Gallery");
+            new GameObject("Targets").transform.SetParent(gallery.transform, false);
+            TargetController spawner = gallery.AddComponent<TargetController>();
+            spawner.TargetPrefab = prefabs;
+            spawner.Positions.Add(new GameObject("spot_1").transform);
+            spawner.Positions.Add(new GameObject("spot_2").transform);
+            spawner.Pattern = new List<int> { 101 };
+            var log = new List<string>();
+            Host.LogSink = log.Add;
+            Host.Frame();
+            Transform targets = gallery.transform.Find("Targets");
+            GameObject first = targets.GetChild(0).gameObject;
+            Host.RunSeconds(7);
+            Host.LogSink = System.Console.WriteLine;
+            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+            Assert.False(first);
+            Assert.NotEqual(0, targets.childCount);
         }
 
         [Fact]
@@ -139,8 +172,12 @@ namespace Game.Tests
             Vector3 from = bird.localPosition;
             // It starts on the edge of its rectangle (-10..10, -5.6..5.6).
             Assert.True(Mathf.Abs(from.x) <= 10 && Mathf.Abs(from.y) <= 5.6f && (Mathf.Abs(from.x) == 10 || Mathf.Abs(Mathf.Abs(from.y) - 5.6f) < 1e-4f), from.ToString());
+            // An animal without an Animator wanders too.
+            BaseAnimal deer = new GameObject("deer").AddComponent<BaseAnimal>();
+            deer.width = deer.height = 4;
             Host.RunSeconds(0.5f);
             Assert.InRange((bird.localPosition - from).magnitude, 0.4f, 0.6f);
+            Assert.NotEqual(Vector3.zero, deer.transform.localPosition);
 
             Material water = Host.Find("water").GetComponent<Renderer>().material;
             Texture before = water.GetTexture("_MainTex");
@@ -195,6 +232,22 @@ namespace Game.Tests
             Assert.Equal(Vector3.one, bush.localScale);
         }
 
+        /// <summary>A holder nested in another keeps its own texture on its own renderer.</summary>
+        [Fact]
+        public void J28_PropertyBlockHolder_ANestedHolderKeepsItsTexture()
+        {
+            TestGame.Start("Puzzle");
+            GameObject outer = new GameObject("outer");
+            outer.AddComponent<SpriteRenderer>();
+            GameObject inner = new GameObject("inner");
+            inner.transform.SetParent(outer.transform, false);
+            Renderer innerRenderer = inner.AddComponent<SpriteRenderer>();
+            inner.AddComponent<PropertyBlockHolder>().MainTex = new Texture2D(4, 4, TextureFormat.DXT1, false) { name = "inner_tex" };
+            outer.AddComponent<PropertyBlockHolder>().MainTex = new Texture2D(4, 4, TextureFormat.DXT1, false) { name = "outer_tex" };
+            Assert.Contains("_MainTex=inner_tex", Host.PropertyBlock(innerRenderer));
+            Assert.Contains("_MainTex=outer_tex", Host.PropertyBlock(outer.GetComponent<Renderer>()));
+        }
+
         [Fact]
         public void J28_LevelEffects_FireworksChainScaledToItsTimeAndSwitchArrowTurns()
         {
@@ -214,6 +267,16 @@ namespace Game.Tests
             Assert.False(Host.Find("firework_3").activeSelf);
             Host.RunSeconds(0.6f);
             Assert.True(Host.Find("firework_3").activeSelf);
+
+            // A looping chain with no delays runs one pass a frame.
+            ChainOfInteraction chain = Host.Find("fireworks").GetComponent<ChainOfInteraction>();
+            int passes = 0;
+            chain.Interactions[0].AddListener(() => { if (++passes > 100) throw new System.InvalidOperationException("the chain holds the frame"); });
+            chain.IsLoop = true;
+            chain.Times = new float[3];
+            chain.StartInteraction();
+            Host.Frames(3);
+            Assert.Equal(4, passes);
         }
 
         [Fact]
@@ -237,7 +300,7 @@ namespace Game.Tests
             Assert.InRange(Host.Find("3D/corn_low").transform.localRotation.eulerAngles.y, 38f, 42f);
         }
 
-        /// <summary>A closed path's join is smooth along the chord of its neighbours, dots[n-2] to dots[1].</summary>
+        /// <summary>A closed path's join is smooth along the chord of its neighbours, dots[n-2] to dots[1], and as round as its inner dots.</summary>
         [Fact]
         public void Interpolation_ClosedPathJoinFollowsItsNeighbours()
         {
@@ -249,7 +312,8 @@ namespace Game.Tests
             Host.Frames(2);
             Assert.True(path.isActiv);
             Assert.InRange(path.CurentSpeed.x / path.CurentSpeed.y, -0.1f, 0.1f);
-            Assert.True(path.CurentSpeed.y > 0);
+            // Its control point sits a quarter of that chord out, as at the inner dots: 3 * 0.5.
+            Assert.InRange(path.CurentSpeed.y, 1.4f, 1.6f);
 
             Host.RunSeconds(12);
             Assert.False(path.isActiv);
