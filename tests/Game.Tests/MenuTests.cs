@@ -94,12 +94,7 @@ namespace Game.Tests
             Assert.Equal(16, Get<Image>(Menu + "/Logo").sprite.rect.width);
 
             // Back at the first scene, the GameController copy leaves the persistent one's mutex alone.
-            var log = new System.Collections.Generic.List<string>();
-            Host.LogSink = log.Add;
-            Host.LoadScene("LoadMenuScene");
-            Host.Frame();
-            Host.LogSink = System.Console.WriteLine;
-            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+            Assert.Empty(TestGame.ExceptionsDuring(() => { Host.LoadScene("LoadMenuScene"); Host.Frame(); }));
         }
 
         [Fact]

@@ -112,11 +112,7 @@ namespace Game.Tests
         {
             Open("BangGame", DIFFICULTY_NAMES.NORMAL);
             Host.Find("BangGame").GetComponent<BangGameController>().Pattern = new List<int> { 2021, 1111111 };
-            var log = new List<string>();
-            Host.LogSink = log.Add;
-            Host.Click(Host.Find("Play"));
-            Host.LogSink = System.Console.WriteLine;
-            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+            Assert.Empty(TestGame.ExceptionsDuring(() => Host.Click(Host.Find("Play"))));
             Assert.Equal(2, Targets.childCount);
             Assert.StartsWith("duck", Targets.GetChild(0).name);
             Assert.StartsWith("hen", Targets.GetChild(1).name);
@@ -142,14 +138,14 @@ namespace Game.Tests
             spawner.Positions.Add(new GameObject("spot_1").transform);
             spawner.Positions.Add(new GameObject("spot_2").transform);
             spawner.Pattern = new List<int> { 101 };
-            var log = new List<string>();
-            Host.LogSink = log.Add;
-            Host.Frame();
             Transform targets = gallery.transform.Find("Targets");
-            GameObject first = targets.GetChild(0).gameObject;
-            Host.RunSeconds(7);
-            Host.LogSink = System.Console.WriteLine;
-            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+            GameObject first = null;
+            Assert.Empty(TestGame.ExceptionsDuring(() =>
+            {
+                Host.Frame();
+                first = targets.GetChild(0).gameObject;
+                Host.RunSeconds(7);
+            }));
             Assert.False(first);
             Assert.NotEqual(0, targets.childCount);
         }

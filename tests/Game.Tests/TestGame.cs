@@ -36,6 +36,16 @@ namespace Game.Tests
             Host.Frame();
         }
 
+        /// <summary>Runs the steps and returns the exceptions the engine logged meanwhile.</summary>
+        public static System.Collections.Generic.List<string> ExceptionsDuring(Action steps)
+        {
+            var exceptions = new System.Collections.Generic.List<string>();
+            Host.LogSink = line => { if (line.StartsWith("Exception")) exceptions.Add(line); };
+            try { steps(); }
+            finally { Host.LogSink = Console.WriteLine; }
+            return exceptions;
+        }
+
         /// <summary>The HUD count of a base resource (0 while its slot is unused).</summary>
         public static int Stock(string resource)
         {
