@@ -18,8 +18,8 @@ public class GuideController : MonoBehaviour
 	void Start ()
 	{
 		string scene = SceneManager.GetActiveScene().name;
-		const string _ssss = "Scene_";
-		int start =  _ssss.Length ;
+		const string scenePrefix = "Scene_";
+		int start =  scenePrefix.Length ;
 		// Strips the "Scene_" prefix, so "Scene_12" gives keys like "G12_str_1".
 		string scene_name =  scene.Remove( 0, start );
 		string str_Key = "G" + scene_name + "_str_";

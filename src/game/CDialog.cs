@@ -105,13 +105,13 @@ namespace game
         /// </summary>
         private string getNameByKey(string _name)
         {
-            string temp = "_name";
-            string t = TextReplaceController.GetTextByKey(_name + temp);
-            if (t != (_name + temp))
+            string nameSuffix = "_name";
+            string t = TextReplaceController.GetTextByKey(_name + nameSuffix);
+            if (t != (_name + nameSuffix))
                 return t;
 
             _name = _name.Substring(0, _name.LastIndexOf('_'));
-            return TextReplaceController.GetTextByKey(_name + temp);
+            return TextReplaceController.GetTextByKey(_name + nameSuffix);
         }
         /// <summary>
         /// Кнопка нажата

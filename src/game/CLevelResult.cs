@@ -47,8 +47,8 @@ namespace game
 			}
 
 			// Заполнение инфы о медалях
-			string mynum = "level" + GameController.Current_level_number + "_medal";
-			var medal_count = CProfileManager.getProperty (mynum);//прогресс медалек
+			string medalName = "level" + GameController.Current_level_number + "_medal";
+			var medal_count = CProfileManager.getProperty (medalName);//прогресс медалек
 			var level_medal = medalCount; // пещенные в последнем прохождении
 
 			// однако, некоторые уровни - прототипы, то есть уроки, необходимо дополнительно отокрыть 0 уровень медалью
@@ -56,7 +56,7 @@ namespace game
 
 			// ставим максимальный прогресс
 			if (level_medal > medal_count)
-				CProfileManager.setProperty (mynum, level_medal);
+				CProfileManager.setProperty (medalName, level_medal);
 
 			CProfileManager.saveProfile();
 

@@ -42,21 +42,21 @@ namespace game
 				return;
 			for( int i = 0 ; i < Instance.inventoryUI_list.Length ; ++i)
 			{
-				CInventoryUIObject suka = Instance.inventoryUI_list[i];
-				if(suka.getIconSprite() == _sprite)
+				CInventoryUIObject slot = Instance.inventoryUI_list[i];
+				if(slot.getIconSprite() == _sprite)
 				{
-					suka.changeCount(_count);
+					slot.changeCount(_count);
 					return;
 				}
 			}
 			
 			for( int i = 0 ; i < Instance.inventoryUI_list.Length ; ++i)
 			{
-				CInventoryUIObject suka = Instance.inventoryUI_list[i];
-				if(suka.getIconSprite() == null)
+				CInventoryUIObject slot = Instance.inventoryUI_list[i];
+				if(slot.getIconSprite() == null)
 				{
-					suka.setIconSprite(_sprite);
-					suka.changeCount(_count);
+					slot.setIconSprite(_sprite);
+					slot.changeCount(_count);
 					return;
 				}
 			}

@@ -440,17 +440,17 @@ namespace game
         public E_PEOPLE_TYPE secondWorkerType;
         public bool isHardWork;
 
-        public WorkerTarget(Interactable.WorkerController _t, E_PEOPLE_TYPE _w, E_PEOPLE_TYPE _sw, bool _isHardWork = false)
+        public WorkerTarget(Interactable.WorkerController _target, E_PEOPLE_TYPE _firstWorkerType, E_PEOPLE_TYPE _secondWorkerType, bool _isHardWork = false)
         {
-            target = _t;
-            firstWorkerType = _w;
-            secondWorkerType = _sw;
+            target = _target;
+            firstWorkerType = _firstWorkerType;
+            secondWorkerType = _secondWorkerType;
             isHardWork = _isHardWork;
         }
 
-        public void SetSecondWorkerType(E_PEOPLE_TYPE _sw)
+        public void SetSecondWorkerType(E_PEOPLE_TYPE _secondWorkerType)
         {
-            secondWorkerType = _sw;
+            secondWorkerType = _secondWorkerType;
         }
     }
 }

@@ -128,9 +128,9 @@ namespace game
             }
 
             // The last three remaining vertices form the final triangle.
-            foreach(Vector3 lv3 in ll)
+            foreach(Vector3 vertex in ll)
             {
-                triangles[index] = (ushort)lv3.z;
+                triangles[index] = (ushort)vertex.z;
                 index++;
             }
 

@@ -138,7 +138,7 @@ namespace game{
 			playersNames = new List<string>();
 
 			var needRemoveSb = new System.Text.StringBuilder();
-			int needRemoveIndex = 0;
+			int needRemoveCount = 0;
 
 			// Keys PlayerName0, PlayerName1... are read until the first gap; profiles that fail
 			// their check are deleted and listed in one message.
@@ -152,7 +152,7 @@ namespace game{
 				}
 				else
 				{
-					needRemoveIndex++;
+					needRemoveCount++;
 
 
 					needRemoveSb.Append(", ");
@@ -161,11 +161,11 @@ namespace game{
 				}
 			}
 
-			if(needRemoveIndex != 0)
+			if(needRemoveCount != 0)
 			{
 				// Drops the leading ", " of the first name.
 				needRemoveSb.Remove(0, 2);
-				var mes = needRemoveIndex > 1 ? "ErrorSaveGameMessageSeveral" : "ErrorSaveGameMessageSingle";
+				var mes = needRemoveCount > 1 ? "ErrorSaveGameMessageSeveral" : "ErrorSaveGameMessageSingle";
 					ActivateMessagePanel( mes, needRemoveSb.ToString() );
 			}
 

@@ -70,7 +70,7 @@ namespace game
 
             // get indices
             ushort[] _indices = new ushort[(polygonCollider.points.Length - 2) * 3];
-            int num_indices1 = 0;
+            int num_indices = 0;
             LinkedList<Vector3> proc = new LinkedList<Vector3>();
             for (int k = 0; k < points.Length; k++)
             {
@@ -98,12 +98,12 @@ namespace game
                     }
                     if (found)
                     {
-                        _indices[num_indices1] = (ushort)CyclePrevious(proc, current).Value.z;
-                        num_indices1++;
-                        _indices[num_indices1] = (ushort)current.Value.z;
-                        num_indices1++;
-                        _indices[num_indices1] = (ushort)CycleNext(proc, current).Value.z;
-                        num_indices1++;
+                        _indices[num_indices] = (ushort)CyclePrevious(proc, current).Value.z;
+                        num_indices++;
+                        _indices[num_indices] = (ushort)current.Value.z;
+                        num_indices++;
+                        _indices[num_indices] = (ushort)CycleNext(proc, current).Value.z;
+                        num_indices++;
 
 
                         proc.Remove(current);
@@ -114,8 +114,8 @@ namespace game
             // The last three remaining points form the final triangle.
             foreach (Vector3 node in proc)
             {
-                _indices[num_indices1] = (ushort)node.z;
-                num_indices1++;
+                _indices[num_indices] = (ushort)node.z;
+                num_indices++;
             }
 
 
