@@ -32,7 +32,7 @@ public class Corn : MonoBehaviour
 		uvs[0] = new Vector2(0.5f, 0.5f);
 		for (int i = 1;i <= n; ++i)
 		{
-			float p = (float)(i) / (float)(n);
+			float p = (float)i / n;
 			float angle = p * 2f * Mathf.PI;
 			float cos = Mathf.Cos(angle);
 			float sin = Mathf.Sin(angle);

@@ -14,7 +14,7 @@ namespace BangGame
         public UnityEvent Effect;
         private BangGameController controller;
         private int PlaceIndex;
-        public Vector3 Delta = new Vector3(0, 1);
+        public Vector3 Delta = Vector3.up;
         public float Speed = 1f;
         public bool isBlockPlace=true;
         protected Vector3 startPosition;

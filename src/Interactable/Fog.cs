@@ -35,7 +35,6 @@ namespace Interactable
             treeHolder.parent = transform;
             treeHolder.localPosition = Vector3.zero;
 
-            var polygonCollider = gameObject.GetComponent<PolygonCollider2D>();
             foreach (var pos in TreePositions)
             {
                 var globalPos = transform.TransformPoint(pos);

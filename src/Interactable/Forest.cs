@@ -12,7 +12,7 @@ namespace Interactable
         public override void OnStartObject()
         {
             base.OnStartObject();
-            ((SpriteRenderer)(self.mainImage.GetComponent<SpriteRenderer>())).enabled = false;
+            self.mainImage.GetComponent<SpriteRenderer>().enabled = false;
         }
 
         /// <summary>

@@ -51,12 +51,12 @@ namespace Interactable
 		{
 			// Prefabs are stored three per direction as left turn, straight, right turn, so a
 			// direction d uses indices 3d to 3d+2.
-			return RoadPiecePrefabs[(int)d * 3 + 1 - 1];
+			return RoadPiecePrefabs[(int)d * 3];
 		}
 		
 		public Transform GetPrefabPieceToRight(Direction d)
 		{
-			return RoadPiecePrefabs[(int)d * 3 + 1 + 1];
+			return RoadPiecePrefabs[(int)d * 3 + 2];
 		}
 		
 		public Transform GetPrefabPiece(Direction d)

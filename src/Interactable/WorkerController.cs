@@ -288,7 +288,7 @@ namespace Interactable
             workersOffsetIndex += 1;
             // Spreads workers to alternating sides: indices 1 to 4 give 0, -0.5, 0.5, -1 as left
             // offsets.
-            float Offset = 1f * ((workersOffsetIndex / 2) * 1f * ((workersOffsetIndex % 2) - 0.5f));
+            float Offset = workersOffsetIndex / 2 * (workersOffsetIndex % 2 - 0.5f);
             return Vector3.left * Offset;
         }
     }

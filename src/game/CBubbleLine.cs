@@ -30,21 +30,12 @@ namespace game
         {
             // The row shows only when the text is non-empty.
             gameObject.SetActive(!string.IsNullOrEmpty(text));
-            int ind = index;
 
-            Texts[ind].text = text;
-            TextReplaceController.SetTextParametr(Texts[ind]);
+            Texts[index].text = text;
+            TextReplaceController.SetTextParametr(Texts[index]);
 
-            Images[ind].sprite = sprite;
-            Images[ind].gameObject.SetActive(sprite);
-
-
-
-
-            // Unused here.
-            int count = Math.Min(Images.Count, Texts.Count);
-
-
+            Images[index].sprite = sprite;
+            Images[index].gameObject.SetActive(sprite);
 
             return gameObject.activeSelf;
         }

@@ -166,7 +166,7 @@ namespace game
 					continue;
 						
 				int levelCount = level_awards[_name];
-				int playerCount = (int) CProfileManager.getProperty(_name);
+				int playerCount = CProfileManager.getProperty(_name);
 				// A goal is met when the level count plus the stored count reaches NeedCount, e.g.
 				// 30 + 70 >= 100.
 				if (curAchiv.isComplete || curAchiv.NeedCount > levelCount + playerCount) 

@@ -34,7 +34,7 @@ namespace game
 			// Skill slots 1 to 9. A missing profile or a non-positive value leaves that skill off.
 			for(int i = 1; i <= 9; i++)
 			{
-				int pr = CProfileManager.isExist() ? (int)CProfileManager.getProperty("skill" + i + "_percent") : 0;
+				int pr = CProfileManager.isExist() ? CProfileManager.getProperty("skill" + i + "_percent") : 0;
 				if (pr <= 0) continue;
 
 				switch(i)

@@ -62,11 +62,11 @@ namespace game
             for (int i = 0; i < count; i++)
             {
                 int skillNumber = (int)_skills[i].skill;
-                CSkillButton S = (CSkillButton)Instantiate(skillButtonPrefrab);
+                CSkillButton S = Instantiate(skillButtonPrefrab);
                 skillButtons.Add(S);
                 S.name = "BUTTON_" + this.getFuncName(_skills[i].skill);
                 S.transform.SetParent(transform, true);
-                S.transform.localScale = new Vector3(1, 1, 1);
+                S.transform.localScale = Vector3.one;
 
                 int needTime = _skills[i].needTime;
                 // Buttons sit along the bar in proportion to their cost, centred on zero. For
@@ -253,12 +253,12 @@ namespace game
             int[] resourcesSet = new int[] { 0, 1, 2, 3, 4 };
             for (int i = 0; i < resourcesSet.Length; i++)
             {
-                CLevelController.Instance.AddBonusIncomeResource(ResourceList.BaseResources[(int)resourcesSet[i]], addCount);    
+                CLevelController.Instance.AddBonusIncomeResource(ResourceList.BaseResources[resourcesSet[i]], addCount);    
             }
             yield return new WaitForSeconds(SkillActiveTime[4]);
             for (int i = 0; i < resourcesSet.Length; i++)
             {
-                CLevelController.Instance.AddBonusIncomeResource(ResourceList.BaseResources[(int)resourcesSet[i]], -addCount);
+                CLevelController.Instance.AddBonusIncomeResource(ResourceList.BaseResources[resourcesSet[i]], -addCount);
             }
             yield return null;
         }

@@ -209,9 +209,8 @@ namespace game
             }
 
             //update counter other
-            Vector2 c = new Vector2();
-            // x counts active workers of type 0 and y counts all of them; shown as "active/total".
-            c = workers.Aggregate(c, (currRes, w) => currRes + new Vector2((int)w.hero_type == 0 && !w.isInactive ? 1 : 0, (int)w.hero_type == 0 ? 1 : 0));
+            // x counts active workers of the worker type and y counts all of them; shown as "active/total".
+            Vector2 c = workers.Aggregate(new Vector2(), (currRes, w) => currRes + new Vector2(w.hero_type == E_PEOPLE_TYPE.E_WORKER && !w.isInactive ? 1 : 0, w.hero_type == E_PEOPLE_TYPE.E_WORKER ? 1 : 0));
 
             WorkerText.text = $"{c.x:0}/{c.y:0}";
         }
@@ -417,7 +416,7 @@ namespace game
 
         public List<CWorker> GetWorkersInZone(Bounds zone, bool onlyWorkers = true)
         {
-            return workers.FindAll(w => (onlyWorkers == false || (int)w.hero_type == 0) && w.IsVisible() && IsWorkerInZone(w, zone));
+            return workers.FindAll(w => (onlyWorkers == false || w.hero_type == E_PEOPLE_TYPE.E_WORKER) && w.IsVisible() && IsWorkerInZone(w, zone));
         }
 
         private bool IsWorkerInZone(CWorker worker, Bounds zone)

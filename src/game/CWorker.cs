@@ -215,7 +215,7 @@ namespace game
             }
 
             // Faces the worker downward, one unit below its position.
-            NextDirection(transform.position - new Vector3(0, 1), true);
+            NextDirection(transform.position - Vector3.up, true);
 
             // The configured speed becomes the run speed; the tiny non-zero value keeps the worker
             // effectively still while still counting as moving speed.
@@ -284,7 +284,6 @@ namespace game
                 StopCoroutine(IdleCoroutine);
             }
 
-            AnimatorStateInfo asi = StateMashine.GetCurrentAnimatorStateInfo(1);
             target = _target;
 
             speed = run_speed;
@@ -292,7 +291,7 @@ namespace game
 
             if (isOffset)
             {
-                MoveTo(target.PlacePos, (Vector2)target.GetWorkersOffset(), target.transform.position);
+                MoveTo(target.PlacePos, target.GetWorkersOffset(), target.transform.position);
             }
             else
             {
@@ -529,7 +528,7 @@ namespace game
                 bag = null;
                 isScary = false;
 
-                NextDirection(transform.position - new Vector3(0, 1), false);
+                NextDirection(transform.position - Vector3.up, false);
                 // Avoids re-triggering ArrivedHome when the animator is already in the InHome
                 // state.
                 if (!GetCurrentStateInfo().IsName("InHome"))

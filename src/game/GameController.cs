@@ -212,19 +212,19 @@ namespace game
                 Cursor.SetCursor(Instance.game_cursor, new Vector2(21f, 0f), CursorMode.ForceSoftware);
                 break;
             case CURSOR_TYPE.ATTACK_CURSOR:
-                Cursor.SetCursor(Instance.attack_cursor, new Vector2(0f, 0f), CursorMode.ForceSoftware);
+                Cursor.SetCursor(Instance.attack_cursor, Vector2.zero, CursorMode.ForceSoftware);
                 break;
             case CURSOR_TYPE.BUILD_CURSOR:
-                Cursor.SetCursor(Instance.build_cursor, new Vector2(0f, 0f), CursorMode.ForceSoftware);
+                Cursor.SetCursor(Instance.build_cursor, Vector2.zero, CursorMode.ForceSoftware);
                 break;
             case CURSOR_TYPE.FINGER_CURSOR:
-                Cursor.SetCursor(Instance.finger_cursor, new Vector2(0f, 0f), CursorMode.ForceSoftware);
+                Cursor.SetCursor(Instance.finger_cursor, Vector2.zero, CursorMode.ForceSoftware);
                 break;
             case CURSOR_TYPE.HEAL_CURSOR:
-                Cursor.SetCursor(Instance.heal_cursor, new Vector2(0f, 0f), CursorMode.ForceSoftware);
+                Cursor.SetCursor(Instance.heal_cursor, Vector2.zero, CursorMode.ForceSoftware);
                 break;
             case CURSOR_TYPE.HIT_CURSOR:
-                Cursor.SetCursor(Instance.hit_cursor, new Vector2(0f, 0f), CursorMode.ForceSoftware);
+                Cursor.SetCursor(Instance.hit_cursor, Vector2.zero, CursorMode.ForceSoftware);
                 break;
             // The click cursor follows the left button every frame until the next setCursor call
             // stops the coroutine.

@@ -86,7 +86,7 @@ namespace game
             step.SetActive(true);
             // Flips every other step so they look like left and right feet.
             step.GetComponentInChildren<SpriteRenderer>().flipX = i % 2 == 0;
-            step.transform.LookAt(to, new Vector3(0, 0, -1));
+            step.transform.LookAt(to, Vector3.back);
         }
 
         public bool IsLadderUpPoint()

@@ -21,7 +21,6 @@ namespace game {
 
 		void OnEnable() {
 
-			isChangeVideoMode = false;
 			isChangeVideoMode = true;
 			loadSettings();
 
@@ -52,8 +51,8 @@ namespace game {
 			// assignments.
 			isLoaded = false;
 
-			soundSlider.value = (float)CProfileManager.getCommonProperty("sound_volume") / 100f; 
-			musicSlider.value = (float)CProfileManager.getCommonProperty("music_volume") / 100f; 
+			soundSlider.value = CProfileManager.getCommonProperty("sound_volume") / 100f; 
+			musicSlider.value = CProfileManager.getCommonProperty("music_volume") / 100f; 
 			cursorButton.isOn = CProfileManager.getCommonProperty("isSystemCursor") == 0 ? false : true;
 			hints_button.isOn = CProfileManager.getCommonProperty("isShowHint") == 0 ? false : true;
 
