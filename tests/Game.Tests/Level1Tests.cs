@@ -10,7 +10,7 @@ using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
-    /// <summary>Level_1 (J13-J16, J21-J25): the level's start, economy, workers, staged objects, skills, timing, menu, awards, cheats.</summary>
+    /// <summary>Level_1: the level's start, economy, workers, staged objects, skills, timing, menu, awards, cheats.</summary>
     [Collection("engine")]
     public class Level1Tests
     {

@@ -10,7 +10,7 @@ using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
-    /// <summary>Level_2 (J17 special objects, J18 obstacles, J20 market and older objects) and Level_3 (J19 railroad).</summary>
+    /// <summary>Level_2 (special objects, obstacles, market and older objects) and Level_3 (railroad).</summary>
     [Collection("engine")]
     public class Level2Tests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The start, the menus and the map (J1-J12).</summary>
+    /// <summary>The start, the menus and the map.</summary>
     [Collection("engine")]
     public class MenuTests
     {
@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_LogosFadeOneIsSkippedThenTheMainMenuOpens()
+        public void LogosFadeOneIsSkippedThenTheMainMenuOpens()
         {
             TestGame.Start("LoadMenuScene");
             Image logo = Get<Image>("Canvas/Logo");
@@ -98,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_PlayersAreCreatedSelectedDeletedAndKeptAcrossRuns()
+        public void PlayersAreCreatedSelectedDeletedAndKeptAcrossRuns()
         {
             MainMenu();
             Assert.True(Go(Players + "/CreatePanel").activeSelf);
@@ -164,7 +164,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_TheDifficultyIsKeptPerProfile()
+        public void TheDifficultyIsKeptPerProfile()
         {
             MainMenu();
             CreatePlayer("Ann");
@@ -182,7 +182,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_TheStandardGameStartsWithTheCartoonAndTheCollectionIsLocked()
+        public void TheStandardGameStartsWithTheCartoonAndTheCollectionIsLocked()
         {
             MenuWithPlayer("Ann");
             Click(Menu + "/Buttons/Collection");
@@ -235,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_J9_J10_SettingsApplyToSoundAndCursorAndAreSaved()
+        public void SettingsApplyToSoundAndCursorAndAreSaved()
         {
             MenuWithPlayer("Ann");
             Assert.Equal("game_cursor", Cursor.texture.name);
@@ -282,7 +282,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J6_J9_CartoonsAdvanceByClickOrTimeChainAndThenTheStoredSceneOpens()
+        public void CartoonsAdvanceByClickOrTimeChainAndThenTheStoredSceneOpens()
         {
             MenuWithPlayer("Ann");
             Click(Menu + "/Buttons/Standart");
@@ -318,7 +318,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J7_J8_TheMapsPlayGoesThroughTheLoadingSceneIntoItsLevel()
+        public void TheMapsPlayGoesThroughTheLoadingSceneIntoItsLevel()
         {
             MapAfterPlaying();
             Click("Canvas_UI/MapView/Content/Level2");
@@ -352,7 +352,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_TheMapShowsRailroadAndAwardsFromTheProfileAndScrollsAtBoundedSpeed()
+        public void TheMapShowsRailroadAndAwardsFromTheProfileAndScrollsAtBoundedSpeed()
         {
             MapAfterPlaying();
             Assert.Equal(E_RAIL_OBJECT_STATE.FREE, Get<MapRailObject>("WorldRailroad/level_1").State);
@@ -383,7 +383,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_TheGuideBookReachesEveryLevelGroup()
+        public void TheGuideBookReachesEveryLevelGroup()
         {
             MapAfterPlaying();
             Click("Canvas_UI/GuideButton");
@@ -406,7 +406,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_TheLevelsGuideShowsItsPageAndItsHintsPauseTheGame()
+        public void TheLevelsGuideShowsItsPageAndItsHintsPauseTheGame()
         {
             TestGame.Start("LoadMenuScene");
             CSceneManager.Instance.moveToScene("Level_2", false);

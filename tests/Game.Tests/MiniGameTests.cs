@@ -44,7 +44,7 @@ namespace Game.Tests
         static Transform Targets { get { return Host.Find("BangGame/Targets").transform; } }
 
         [Fact]
-        public void J26_Bang_PlayScoresEscapesCostTimeAndResultSavesMedal()
+        public void Bang_PlayScoresEscapesCostTimeAndResultSavesMedal()
         {
             Open("BangGame", DIFFICULTY_NAMES.HARD);
             Assert.Equal("1:20", TextOf(Ui + "Timer/time"));
@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J27_Puzzle_ShowsPartsWonAndClearsAttention()
+        public void Puzzle_ShowsPartsWonAndClearsAttention()
         {
             Open("Puzzle", DIFFICULTY_NAMES.NORMAL, "level2_medal", "1", "puzzle_attention", "1");
             Assert.Equal(Color.white, ColorOf("Puzzle/parts/level2_medal"));
@@ -160,7 +160,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_MapEffects_BirdFliesWaterFlowsBlinkerRunsWhilePaused()
+        public void MapEffects_BirdFliesWaterFlowsBlinkerRunsWhilePaused()
         {
             Random.InitState(1);
             TestGame.Start("MapScene");
@@ -210,7 +210,7 @@ namespace Game.Tests
 
         /// <summary>A refused click flashes the image red three times, then its normal tint; a paid one makes it jump back to its rest scale.</summary>
         [Fact]
-        public void J28_HitImage_RefusedClickFlashesRedThriceThenNormal_PaidClickJumps()
+        public void HitImage_RefusedClickFlashesRedThriceThenNormal_PaidClickJumps()
         {
             StartLevel();
             Host.Click(Host.Find("house"));
@@ -230,7 +230,7 @@ namespace Game.Tests
 
         /// <summary>A holder nested in another keeps its own texture on its own renderer.</summary>
         [Fact]
-        public void J28_PropertyBlockHolder_ANestedHolderKeepsItsTexture()
+        public void PropertyBlockHolder_ANestedHolderKeepsItsTexture()
         {
             TestGame.Start("Puzzle");
             GameObject outer = new GameObject("outer");
@@ -245,7 +245,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_LevelEffects_FireworksChainScaledToItsTimeAndSwitchArrowTurns()
+        public void LevelEffects_FireworksChainScaledToItsTimeAndSwitchArrowTurns()
         {
             StartLevel();
 
@@ -276,7 +276,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_Helper3D_ShowsOneModelWithItsTextureFromDisk()
+        public void Helper3D_ShowsOneModelWithItsTextureFromDisk()
         {
             TestGame.Start("Helper3D");
             Assert.Equal("corn", TextOf("UsingTextures/name"));
