@@ -269,7 +269,7 @@ namespace Example
 
             GameObject parts = new GameObject("PartsHolder");
             parts.transform.SetParent(railroad.transform, false);
-            for (int i = 0; i <= levels; i++)
+            for (int i = 0; i < levels; i++)
             {
                 GameObject part = new GameObject("RailPart_" + i);
                 part.transform.SetParent(parts.transform, false);

@@ -358,8 +358,7 @@ namespace Game.Tests
             Assert.Equal(E_RAIL_OBJECT_STATE.FREE, Get<MapRailObject>("WorldRailroad/level_1").State);
             Assert.Equal(E_RAIL_OBJECT_STATE.STATION_SHORT, Get<MapRailObject>("WorldRailroad/level_2").State);
             Assert.Equal(E_RAIL_OBJECT_STATE.BLOCK, Get<MapRailObject>("WorldRailroad/level_3").State);
-            Assert.True(Go("WorldRailroad/PartsHolder/RailPart_1").activeSelf);
-            Assert.False(Go("WorldRailroad/PartsHolder/RailPart_2").activeSelf);
+            Assert.Equal(new[] { "RailPart_0", "RailPart_1" }, System.Array.ConvertAll(Go("WorldRailroad/PartsHolder").GetComponentsInChildren<RailPart>(), p => p.name));
 
             Click("Canvas_UI/AwardsButton");
             string wood = "Canvas_UI/Awards_panel/Scroll View/Viewport/AwardsControl/ach_wood";
